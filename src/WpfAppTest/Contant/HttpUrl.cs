@@ -1,0 +1,57 @@
+using WpfAppTest.Common;
+
+namespace WpfAppTest.Contant
+{
+    /// <summary>
+    /// 接口地址（相对 App.config 中的 BaseUrl）
+    /// </summary>
+    public static class HttpUrl
+    {
+        //流式接口用 HttpClient 直接请求，取同一个 BaseUrl
+        public static string NewHttpURL => SettingTagUtils.GetKeyValue(Config.BaseUrl);
+
+        //官网、分享页（占位地址）
+        public static string GW_URL = "https://www.fentalia.example/";
+        public static string studyUrl = "https://www.fentalia.example/study?code=";
+        public static string RoomShareUrl = "https://www.fentalia.example/room?id=";
+        public static string RoomWssURL = "wss://api.fentalia.example/ws/room/";
+
+        //登录、用户
+        public static string SendCode = "api/user/sendCode";
+        public static string Login = "api/user/login";
+        public static string UserInfo = "api/user/info";
+        public static string LogOffAccount = "api/user/logOff";
+        public static string GetConfig = "api/config/get";
+        public static string GetVersion = "api/config/version";
+        public static string GetBanner = "api/config/banner";
+        public static string GetLinkUs = "api/config/linkUs";
+        public static string GetPostage = "api/config/postage";
+        public static string Feedback = "api/feedback/add";
+        public static string UploadFile = "api/file/upload";
+
+        //学员、邀请
+        public static string UserCode = "api/study/bindCode";
+        public static string GetByCode = "api/study/getByCode";
+        public static string GetBindUser = "api/study/bindUser";
+        public static string GetStudyInfo = "api/study/info";
+        public static string GetRechargeUser = "api/study/rechargeUser";
+
+        //会员、支付
+        public static string GetMemberInfo = "api/member/info";
+        public static string GetGoods = "api/goods/list";
+        public static string GetGoodInfo = "api/goods/info";
+        public static string GetOrder = "api/order/create";
+        public static string AliPay = "api/pay/aliPay";
+        public static string WechatPay = "api/pay/wechatPay";
+        public static string GetRechargeRecord = "api/order/rechargeRecord";
+
+        //翻译、扣费
+        public static string GetWrToken = "api/speech/token";
+        public static string Deduction = "api/point/deduction";
+        public static string TranslateImage = "api/translate/image?";
+        public static string TranslateDoc = "api/translate/doc?";
+        public static string CheckDocument = "api/translate/docState";
+        public static string AiAnswer = "api/ai/answer";
+        public static string CreateRoom = "api/room/create";
+    }
+}
