@@ -1,5 +1,6 @@
+using System.IO;
 using Newtonsoft.Json;
-using QualaRio.Model;
+using WpfAppTest.Model;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace QualaRio.Utils

@@ -19,39 +19,39 @@ namespace WpfAppTest.Contant
         //登录、用户
         public static string SendCode = "api/user/sendCode";
         public static string Login = "api/user/login";
-        public static string UserInfo = "api/user/info";
+        public static string UserInfo = "api/Member/GetUserInfo";
         public static string LogOffAccount = "api/user/logOff";
-        public static string GetConfig = "api/config/get";
-        public static string GetVersion = "api/config/version";
+        public static string GetConfig = "api/SysConfig/GetSysSwitch";
+        public static string GetVersion = "api/SysVersion/GetVersion";
         public static string GetBanner = "api/config/banner";
-        public static string GetLinkUs = "api/config/linkUs";
-        public static string GetPostage = "api/config/postage";
+        public static string GetLinkUs = "api/LinkUs";
+        public static string GetPostage = "api/TariffDetail/GetList";
         public static string Feedback = "api/feedback/add";
         public static string UploadFile = "api/file/upload";
 
         //学员、邀请
         public static string UserCode = "api/study/bindCode";
-        public static string GetByCode = "api/study/getByCode";
+        public static string GetByCode = "api/SysConfig/GetByCode";
         public static string GetBindUser = "api/study/bindUser";
         public static string GetStudyInfo = "api/study/info";
-        public static string GetRechargeUser = "api/study/rechargeUser";
+        public static string GetRechargeUser = "api/Member/GetStudentCodeUserList";
 
         //会员、支付
-        public static string GetMemberInfo = "api/member/info";
+        public static string GetMemberInfo = "api/Good/GetGoodDetailInfo";
         public static string GetGoods = "api/goods/list";
         public static string GetGoodInfo = "api/goods/info";
-        public static string GetOrder = "api/order/create";
-        public static string AliPay = "api/pay/aliPay";
-        public static string WechatPay = "api/pay/wechatPay";
-        public static string GetRechargeRecord = "api/order/rechargeRecord";
+        public static string GetOrder = "api/Order/AddNewOrder";
+        public static string AliPay = "api/Payment/GetAliPayUrl";
+        public static string WechatPay = "api/Payment/GetWeChatNativePay";
+        public static string GetRechargeRecord = "api/Order/GetPageList";
 
         //翻译、扣费
-        public static string GetWrToken = "api/speech/token";
-        public static string Deduction = "api/point/deduction";
-        public static string TranslateImage = "api/translate/image?";
-        public static string TranslateDoc = "api/translate/doc?";
-        public static string CheckDocument = "api/translate/docState";
-        public static string AiAnswer = "api/ai/answer";
+        public static string GetWrToken = "api/Member/GetFMIToken";
+        public static string Deduction = "api/Member/BeginTranslateV2";
+        public static string TranslateImage = "api/Translation/BaiduTanslation?";
+        public static string TranslateDoc = "api/Translation/AzureDocumentUpload?";
+        public static string CheckDocument = "api/Translation/AzureDocumentStatus";
+        public static string AiAnswer = "api/Ai/StreamChatV2";
         public static string CreateRoom = "api/room/create";
     }
 }
