@@ -4,6 +4,8 @@ using System.Windows.Input;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.window;
+using FentaLia.Utils;
+using QualaRio.Utils;
 using System.Windows.Controls;
 using FentaLia.Sqlite;
 

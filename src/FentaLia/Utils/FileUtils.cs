@@ -135,6 +135,8 @@ namespace FentaLia.Utils
 
             OftenUtlis.ShowTips("文件保存成功", 0,"");
         }
+        // 保存base64图片为png文件（图片翻译）
+        public static void SaveBase64ToPngFile(string base64) => _ = Base64ToFile(base64);
         // 弹出文件保存对话框
         public static Task<string> PickSavePathAsync()
         {

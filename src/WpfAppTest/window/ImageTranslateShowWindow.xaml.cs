@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using WpfAppTest.Common;
+using FentaLia.Utils;
 
 namespace WpfAppTest.window
 {
