@@ -199,7 +199,7 @@ namespace WpfAppTest.Control
             {
                 if (await OftenUtils.IsHaveMoney(4))
                 {
-                    FunctionWindow.Instance.ShowWindow();
+                    SiFunctionWindow.ShowWindow();
                 }
                 else
                 {
@@ -546,7 +546,7 @@ namespace WpfAppTest.Control
                 if (await OftenUtils.IsHaveMoney(6))
                 {
 
-                    VoiceWindow voiceWindow = new VoiceWindow();
+                    FentaLia.WindowXaml.OVoiceWindow voiceWindow = new FentaLia.WindowXaml.OVoiceWindow(await OftenUtils.IsMicAsync());
                     voiceWindow.ShowDialog();
 
 
