@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using WpfAppTest.Model;
-using WpfAppTest.ViewModel;
 
 namespace WpfAppTest.Control.Setting
 {
