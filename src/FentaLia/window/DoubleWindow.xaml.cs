@@ -5,6 +5,7 @@ using FentaLia.Common;
 using FentaLia.Model;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using NAudio.Wave;
 using System.Collections.ObjectModel;
 using System.Net.Http;

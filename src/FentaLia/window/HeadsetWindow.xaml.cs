@@ -11,6 +11,7 @@ using FentaLia.Common;
 using FentaLia.Model;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using WpfAppTest;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;

@@ -24,6 +24,7 @@ using Application = System.Windows.Application;
 using Contant = WpfAppTest.Contant;
 using FentaLia.Common;
 using FentaLia.Model;
+using FentaLia.Utils;
 
 namespace FentaLia.window
 {

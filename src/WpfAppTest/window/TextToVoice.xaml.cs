@@ -3,6 +3,7 @@ using FentaLia.Common;
 using FentaLia.Model;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using Microsoft.CognitiveServices.Speech;
 using Microsoft.CognitiveServices.Speech.Audio;
 using Microsoft.CognitiveServices.Speech.Translation;
@@ -386,7 +387,7 @@ namespace WpfAppTest.window
 
         private void GoRechare()
         {
-            TipsCommonWindow tipsCommonWindow = new TipsCommonWindow(2, "提示", "余额不足，请充值", "立即充值", "");
+            TipsCommonWindow tipsCommonWindow = new TipsCommonWindow(2, "提示", "余额不足，请充值", "立即充值", "", false);
             tipsCommonWindow.ShowDialog();
         }
 
@@ -474,7 +475,7 @@ namespace WpfAppTest.window
                 }
 
                 //检查音频设备
-                List<NAudio.CoreAudioApi.MMDevice> devices = OftenUtils.GetInDeviceList();
+                List<CheckBoxItem> devices = OftenUtils.GetInDeviceList();
                 if (devices.Count <= 0)
                 {
                     OftenUtils.ShowToast("可使用音频设备为空，请检查麦克风或扬声器");

@@ -9,13 +9,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
-using WpfAppTest.HandleMoudle;
 using WpfAppTest.HttpUtis;
 using WpfAppTest.Model;
-using WpfAppTest.MyEntity;
-using WpfAppTest.ViewModel;
-using WpfAppTest.Xml_Models;
-using WpfAppTest.XML_Util;
 
 namespace WpfAppTest.Control.Setting
 {
