@@ -20,5 +20,13 @@ namespace FentaLia.Sqlite
         {
             return SqliteExec.Query("SELECT Json FROM AiSummary WHERE KeyId = $keyId", r => r["Json"].ToString(), ("$keyId", keyId)).FirstOrDefault();
         }
+
+        /// <summary>
+        /// 保存该记录的总结 (AiTipsControl 生成后), 已有则覆盖
+        /// </summary>
+        public async Task InsertData(string keyId, string json)
+        {
+            await SqliteExec.ExecuteAsync("INSERT OR REPLACE INTO AiSummary (KeyId, Json) VALUES ($keyId, $json)", ("$keyId", keyId), ("$json", json));
+        }
     }
 }

@@ -5,6 +5,7 @@ using FentaLia.Model;
 using FentaLia.Properties;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using System.IO;

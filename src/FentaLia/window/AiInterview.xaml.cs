@@ -1,4 +1,3 @@
-using FentaLia.Config;
 using FentaLia.Control.Interview;
 using FentaLia.dialog;
 using FentaLia.SqliteBean;

@@ -6,6 +6,7 @@ using FentaLia.Common;
 using FentaLia.Model;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
 using System;
@@ -782,7 +783,7 @@ namespace FentaLia.window
             }));
         }
 
-        private async void AddListData(long id, string OriginalText, string TranslateText, bool isLast, bool isLeft)
+        private async void AddListData(int id, string OriginalText, string TranslateText, bool isLast, bool isLeft)
         {
             string createTime;
             if (isLeft)

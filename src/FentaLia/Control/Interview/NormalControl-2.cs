@@ -9,6 +9,8 @@ using FentaLia.Sqlite;
 using FentaLia.window;
 using NAudio.Wave;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -286,7 +288,7 @@ namespace FentaLia.Control.Interview
                 DefaultKeyBean defaultKeyBean = response.Result;
                 if (defaultKeyBean != null)
                 {
-                    WrToken = WpfAppTest.Common.Encrypt.DecryptStr(defaultKeyBean.Key);
+                    WrToken = FentaLia.Utils.Encrypt.DecryptStr(defaultKeyBean.Key);
                     WrArea = defaultKeyBean.Area!;
                     InitSuperTranslate();
                     await Deduction(1);
@@ -561,7 +563,7 @@ namespace FentaLia.Control.Interview
                 DefaultKeyBean defaultKeyBean = response.Result;
                 if (defaultKeyBean != null)
                 {
-                    WrToken = WpfAppTest.Common.Encrypt.DecryptStr(defaultKeyBean.Key);
+                    WrToken = FentaLia.Utils.Encrypt.DecryptStr(defaultKeyBean.Key);
                     WrArea = defaultKeyBean.Area!;
                     if (SpeechReco != null)
                     {

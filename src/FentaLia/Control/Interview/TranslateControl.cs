@@ -6,6 +6,7 @@ using FentaLia.Model;
 using FentaLia.Properties;
 using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
+using FentaLia.Utils;
 using FentaLia.window;
 using Newtonsoft.Json;
 using NAudio.Wave;
