@@ -13,6 +13,8 @@ namespace WpfAppTest.Common
         private WaveFileWriter? writer;
         private bool isPaused;
 
+        public event EventHandler<Exception>? RecordingError;
+
         public AudioRecorder(string filePath)
         {
             this.filePath = filePath;
@@ -27,6 +29,10 @@ namespace WpfAppTest.Common
             {
                 writer?.Dispose();
                 writer = null;
+                if (e.Exception != null)
+                {
+                    RecordingError?.Invoke(this, e.Exception);
+                }
             };
         }
 

@@ -13,6 +13,8 @@ namespace WpfAppTest.Common
         private WaveFileWriter? writer;
         private bool isPaused;
 
+        public event EventHandler<Exception>? RecordingError;
+
         public MicrophoneRecorder(string filePath, int sampleRate, int channels)
         {
             this.filePath = filePath;
@@ -28,6 +30,10 @@ namespace WpfAppTest.Common
             {
                 writer?.Dispose();
                 writer = null;
+                if (e.Exception != null)
+                {
+                    RecordingError?.Invoke(this, e.Exception);
+                }
             };
         }
 
