@@ -4,7 +4,6 @@ using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.HttpUtis;
 using WpfAppTest.Model;
-using WpfAppTest.MyEntity;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
