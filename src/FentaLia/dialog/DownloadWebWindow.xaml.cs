@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
+using QualaRio.Utils;
 
 namespace FentaLia.dialog
 {

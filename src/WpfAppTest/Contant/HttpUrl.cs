@@ -44,6 +44,7 @@ namespace WpfAppTest.Contant
         public static string AliPay = "api/Payment/GetAliPayUrl";
         public static string WechatPay = "api/Payment/GetWeChatNativePay";
         public static string GetRechargeRecord = "api/Order/GetPageList";
+        public static string GetConsumeRecord = "api/ConsumeRecord/GetPageList";
 
         //翻译、扣费
         public static string GetWrToken = "api/Member/GetFMIToken";

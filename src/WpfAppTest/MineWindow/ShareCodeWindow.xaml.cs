@@ -8,6 +8,7 @@ using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.HttpUtis;
 using WpfAppTest.Model;
+using QualaRio.Utils;
 
 namespace WpfAppTest.MineWindow
 {

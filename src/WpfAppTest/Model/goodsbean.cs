@@ -12,6 +12,6 @@ namespace WpfAppTest.Model
         public int? MontylyLevel { get; set; }
         public double DailyPoint { get; set; }
         public double TotalPoint { get; set; }
-        public bool? IsSelect { get; set; } = false;
+        public bool IsSelect { get; set; }
     }
 }

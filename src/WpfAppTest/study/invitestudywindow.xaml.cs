@@ -4,6 +4,7 @@ using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.HttpUtis;
 using WpfAppTest.Model;
+using QualaRio.Utils;
 
 namespace WpfAppTest.study
 {

@@ -6,6 +6,7 @@ using FentaLia.Sqlite;
 using FentaLia.SqliteBean;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
+using QualaRio.Utils;
 
 namespace WpfAppTest.study
 {

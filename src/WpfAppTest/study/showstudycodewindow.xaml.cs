@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using WpfAppTest.Common;
+using QualaRio.Utils;
 
 namespace WpfAppTest.study
 {
