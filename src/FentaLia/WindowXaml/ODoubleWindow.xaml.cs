@@ -19,6 +19,7 @@ using QualaRio.Network;
 using QualaRio.Sqlite;
 using QualaRio.Utils;
 using static FentaLia.Utils.TcMicrosoftManager;
+using WpfAppTest.Model;
 
 namespace FentaLia.WindowXaml
 {

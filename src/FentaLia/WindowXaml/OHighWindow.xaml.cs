@@ -24,6 +24,7 @@ using QualaRio.Network;
 using QualaRio.Sqlite;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
+using WpfAppTest.Model;
 
 namespace FentaLia.WindowXaml
 {

@@ -10,6 +10,7 @@ using QualaRio.Network;
 using QualaRio.Utils;
 using SOLVODEX_MEET.Utils;
 using FentaLia.WindowXaml;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Function
 {

@@ -10,6 +10,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using QualaRio.Model;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Function
 {

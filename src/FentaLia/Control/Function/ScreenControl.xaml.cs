@@ -7,6 +7,7 @@ using QualaRio.Control;
 using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Function
 {

@@ -15,6 +15,7 @@ using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
 using static FentaLia.Model.LoginInfo;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Meeting
 {

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace FentaLia.Control.Member
 {

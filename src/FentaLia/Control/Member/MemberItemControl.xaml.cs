@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using QualaRio.NetBean;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Member
 {

@@ -6,6 +6,7 @@ using QualaRio.Control;
 using QualaRio.NetBean;
 using QualaRio.Network;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.Member
 {
@@ -227,7 +228,7 @@ namespace FentaLia.Control.Member
 
         private void Image_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var postageWindow = new FentaLia.WindowXaml.PostageWindow();
+            var postageWindow = new WpfAppTest.MineWindow.PostageWindow();
             postageWindow.ShowDialog();
         }
     }

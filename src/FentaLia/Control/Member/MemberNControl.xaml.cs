@@ -11,6 +11,8 @@ using QualaRio.Network;
 using QualaRio.Utils;
 using QualaRio.ViewBean;
 using QualaRio.WindowXaml;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace FentaLia.Control.Member
 {

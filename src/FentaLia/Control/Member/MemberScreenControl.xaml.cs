@@ -12,7 +12,9 @@ using QualaRio.Network;
 using QualaRio.NetBean;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
-using static QualaRio.NetBean.MemberBean;
+using static WpfAppTest.Model.MemberBean;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace FentaLia.Control.Member
 {

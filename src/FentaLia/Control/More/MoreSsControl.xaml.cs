@@ -6,6 +6,7 @@ using FentaLia.Utils;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SOLVODEX_MEET.Utils;
+using WpfAppTest.Model;
 
 namespace FentaLia.Control.More
 {

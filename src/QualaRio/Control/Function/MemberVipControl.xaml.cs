@@ -7,6 +7,8 @@ using QualaRio.Network;
 using QualaRio.NetBean;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace QualaRio.Control.Function
 {

@@ -8,6 +8,8 @@ using QualaRio.NetBean;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
 using Application = System.Windows.Application;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace QualaRio.Control.Member
 {

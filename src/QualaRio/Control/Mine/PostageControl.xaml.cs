@@ -5,6 +5,7 @@ using QualaRio.Control;
 using QualaRio.NetBean;
 using QualaRio.Network;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace QualaRio.Control.Mine
 {

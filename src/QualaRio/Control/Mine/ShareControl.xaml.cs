@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using QualaRio.Network;
 using QualaRio.NetBean;
 using QualaRio.Utils;
+using WpfAppTest.Model;
 
 namespace QualaRio.Control.Mine
 {
