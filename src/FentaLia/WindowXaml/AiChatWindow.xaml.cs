@@ -31,7 +31,6 @@ using System.Windows.Threading;
 using SOLVODEX_MEET.Utils;
 using QualaRio.Network;
 using QualaRio.Sqlite;
-using QualaRio.SqliteBean;
 using QualaRio.Utils;
 namespace FentaLia.WindowXaml
 {
@@ -443,7 +442,7 @@ namespace FentaLia.WindowXaml
         protected override void OnClosed(EventArgs e)
         {
             AppStorage.Instance.Put("AiChatState", false);
-            SimpleEventBus.Publish(new QualaRio.Model.EventMain()
+            SimpleEventBus.Publish(new FentaLia.Model.EventMain()
             {
                 IsSend = true,
                 MainType = 7
@@ -851,7 +850,7 @@ namespace FentaLia.WindowXaml
         {
             try
             {
-                List<HistoryListBean> list = await HistoryListManager.Instance.GetData(keyId);
+                List<HistoryListBean> list = HistoryListManager.Instance.GetData(keyId);
                 if (list == null || list.Count == 0)
                     return "该记录无内容";
 

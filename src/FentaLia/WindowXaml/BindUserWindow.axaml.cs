@@ -6,7 +6,6 @@ using System.Windows.Input;
 using QualaRio.Control;
 using QualaRio.Network;
 using QualaRio.Utils;
-using QualaRio.Caches;
 using FentaLia.NetBean;
 
 namespace FentaLia.WindowXaml;

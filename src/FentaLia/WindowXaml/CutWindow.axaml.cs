@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using QualaRio.Network;
 using QualaRio.Utils;
 using SOLVODEX_MEET.Utils;
+using System.Windows.Controls;
 
 namespace FentaLia.WindowXaml;
 

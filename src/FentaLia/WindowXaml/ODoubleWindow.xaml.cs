@@ -20,6 +20,7 @@ using QualaRio.Sqlite;
 using QualaRio.Utils;
 using static FentaLia.Utils.TcMicrosoftManager;
 using WpfAppTest.Model;
+using FentaLia.Sqlite;
 
 namespace FentaLia.WindowXaml
 {

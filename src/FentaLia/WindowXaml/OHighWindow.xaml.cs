@@ -2,7 +2,6 @@ using SOLVODEX_MEET.Utils;
 using FentaLia.Model;
 using FentaLia.Utils;
 using FentaLia.WindowXaml;
-using FentaLia.Network;
 using FentaLia.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -17,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using QualaRio.Constant;
 using QualaRio.Control;
 using QualaRio.Model;
 using QualaRio.Network;
@@ -25,6 +23,8 @@ using QualaRio.Sqlite;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
 using WpfAppTest.Model;
+using FentaLia.Sqlite;
+using WpfAppTest.Contant;
 
 namespace FentaLia.WindowXaml
 {
@@ -370,7 +370,7 @@ namespace FentaLia.WindowXaml
             WavRecordManager.Instance.ClearEventHandlers();
             ShareCodeWindow.HideWindow();
             await SubtitleSharingManager.Instance.DestroyConnectionAsync();
-            QualaRio.Utils.SimpleEventBus.Publish(new QualaRio.Model.EventMain() { IsSend = true, MainType = 3 });
+            QualaRio.Utils.SimpleEventBus.Publish(new FentaLia.Model.EventMain() { IsSend = true, MainType = 3 });
 
             base.OnClosed(e);
         }

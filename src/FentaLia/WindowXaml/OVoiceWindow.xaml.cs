@@ -1,7 +1,6 @@
 using FentaLia.Model;
 using FentaLia.Utils;
 using FentaLia.WindowXaml;
-using FentaLia.Network;
 using FentaLia.Utils;
 using FentaLia.WindowXaml;
 using NAudio.Wave;
@@ -14,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using SOLVODEX_MEET.Utils;
-using QualaRio.Constant;
 using QualaRio.Control;
 using QualaRio.Model;
 using QualaRio.Network;
@@ -22,6 +20,8 @@ using QualaRio.Sqlite;
 using QualaRio.Utils;
 using QualaRio.WindowXaml;
 using WpfAppTest.Model;
+using FentaLia.Sqlite;
+using WpfAppTest.Contant;
 
 namespace FentaLia.WindowXaml
 {

@@ -17,6 +17,7 @@ using QualaRio.Network;
 using QualaRio.Sqlite;
 using QualaRio.Utils;
 using PRISAVIO.Utils;
+using FentaLia.Sqlite;
 
 namespace FentaLia.WindowXaml
 {

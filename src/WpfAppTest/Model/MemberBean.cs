@@ -17,6 +17,12 @@ namespace WpfAppTest.Model
             public string GoodName { get; set; }
             public double Price { get; set; }
             public double Point { get; set; }
+            public int Duration { get; set; }
+            public string Alias { get; set; }
+            public string Label { get; set; }
+            public string Firstlable { get; set; }
+            public bool Issub { get; set; }
+            public bool Selected { get; set; }
         }
     }
 }

@@ -58,7 +58,7 @@ namespace FentaLia.Control.Function
 
         private async void InitData()
         {
-            DocRecordsBean record = await DocRecordsManager.Instance.GetDataByLast();
+            DocRecordsBean record = DocRecordsManager.Instance.GetDataByLast();
             if (record != null)
             {
                 fileId = record.DocId;
@@ -123,7 +123,7 @@ namespace FentaLia.Control.Function
         private async void QueryData()
         {
             if (fileId == null) return;
-            DocRecordsBean record = await DocRecordsManager.Instance.GetDataById(fileId);
+            DocRecordsBean record = DocRecordsManager.Instance.GetDataById(fileId);
             if (record != null)
             {
                 SetStateView(record.FileName, record.Time, record.ToName, record.Price, record.Status);

@@ -8,6 +8,7 @@ using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
 using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {
@@ -623,7 +624,7 @@ namespace FentaLia.Control.Function
 
                     return;
                 }
-                WindowXaml.DoubleWindow doubleWindow = new WindowXaml.DoubleWindow();
+                window.DoubleWindow doubleWindow = new window.DoubleWindow();
                 doubleWindow.Show();
                 Application.Current.MainWindow = doubleWindow;
                 //发送消息

@@ -11,6 +11,7 @@ using QualaRio.Utils;
 using SOLVODEX_MEET.Utils;
 using FentaLia.WindowXaml;
 using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {

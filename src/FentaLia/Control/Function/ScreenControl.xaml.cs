@@ -8,6 +8,7 @@ using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
 using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {

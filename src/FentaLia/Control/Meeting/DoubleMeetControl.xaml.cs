@@ -14,7 +14,6 @@ using SOLVODEX_MEET.Utils;
 using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
-using static FentaLia.Model.LoginInfo;
 using WpfAppTest.Model;
 
 namespace FentaLia.Control.Meeting

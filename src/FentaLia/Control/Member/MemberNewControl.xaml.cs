@@ -9,7 +9,6 @@ using QualaRio.Control;
 using QualaRio.NetBean;
 using QualaRio.Network;
 using QualaRio.Utils;
-using QualaRio.ViewBean;
 using QualaRio.WindowXaml;
 using WpfAppTest.Model;
 using WpfAppTest.MineWindow;

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SOLVODEX_MEET.Utils;
 using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.More
 {
