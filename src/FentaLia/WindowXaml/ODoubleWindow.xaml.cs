@@ -19,6 +19,8 @@ using QualaRio.Network;
 using QualaRio.Sqlite;
 using QualaRio.Utils;
 using static FentaLia.Utils.TcMicrosoftManager;
+using WpfAppTest.Model;
+using FentaLia.Sqlite;
 
 namespace FentaLia.WindowXaml
 {

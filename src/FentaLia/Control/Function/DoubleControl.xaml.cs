@@ -7,6 +7,8 @@ using SOLVODEX_MEET.Utils;
 using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
+using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {
@@ -622,7 +624,7 @@ namespace FentaLia.Control.Function
 
                     return;
                 }
-                WindowXaml.DoubleWindow doubleWindow = new WindowXaml.DoubleWindow();
+                window.DoubleWindow doubleWindow = new window.DoubleWindow();
                 doubleWindow.Show();
                 Application.Current.MainWindow = doubleWindow;
                 //发送消息

@@ -10,6 +10,8 @@ using QualaRio.Network;
 using QualaRio.Utils;
 using SOLVODEX_MEET.Utils;
 using FentaLia.WindowXaml;
+using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {

@@ -7,6 +7,8 @@ using QualaRio.Control;
 using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
+using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.Function
 {

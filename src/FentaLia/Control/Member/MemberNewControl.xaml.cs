@@ -9,8 +9,9 @@ using QualaRio.Control;
 using QualaRio.NetBean;
 using QualaRio.Network;
 using QualaRio.Utils;
-using QualaRio.ViewBean;
 using QualaRio.WindowXaml;
+using WpfAppTest.Model;
+using WpfAppTest.MineWindow;
 
 namespace FentaLia.Control.Member
 {

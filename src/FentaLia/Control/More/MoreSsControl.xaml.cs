@@ -6,6 +6,8 @@ using FentaLia.Utils;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SOLVODEX_MEET.Utils;
+using WpfAppTest.Model;
+using FentaLia.Model;
 
 namespace FentaLia.Control.More
 {
