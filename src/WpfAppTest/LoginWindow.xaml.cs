@@ -17,7 +17,6 @@ using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.Control;
 using WpfAppTest.HttpUtis;
-using WpfAppTest.Manager;
 using WpfAppTest.MineWindow;
 using WpfAppTest.Model;
 

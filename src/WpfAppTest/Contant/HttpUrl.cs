@@ -54,5 +54,10 @@ namespace WpfAppTest.Contant
         public static string CheckDocument = "api/Translation/AzureDocumentStatus";
         public static string AiAnswer = "api/Ai/StreamChatV2";
         public static string CreateRoom = "api/room/create";
+
+        //邮箱登录、注册、找回密码
+        public static string SendEmailCode = "api/Member/SendEmailCode";
+        public static string Register = "api/Member/Register";
+        public static string ForgetPassword = "api/Member/ForgetPassword";
     }
 }
