@@ -5,7 +5,6 @@ using System.Windows.Input;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
 using WpfAppTest.Control;
-using WpfAppTest.Control.DataBind;
 using WpfAppTest.Control.Member;
 using WpfAppTest.Control.Setting;
 using WpfAppTest.Model;
