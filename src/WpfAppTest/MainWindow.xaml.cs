@@ -548,7 +548,7 @@ namespace WpfAppTest
             //重置头像和用户名
             setUserView();
             //隐藏主页面
-            Hide();
+            Close();
             //展示登录页面
             LoginWindow loginWindow = new LoginWindow();
             loginWindow.Show();
