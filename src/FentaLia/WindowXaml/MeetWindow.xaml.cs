@@ -18,6 +18,8 @@ using QualaRio.Network;
 using QualaRio.Sqlite;
 using QualaRio.Utils;
 using static FentaLia.Utils.TcMicrosoftManager;
+using FentaLia.Sqlite;
+using System.Net.Http;
 
 namespace FentaLia.WindowXaml
 {

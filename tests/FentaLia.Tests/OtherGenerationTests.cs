@@ -1,0 +1,123 @@
+using FentaLia.Sqlite;
+using FentaLia.Tests.Support;
+using Newtonsoft.Json;
+using QualaRio.Model;
+using QualaRio.Network;
+using QualaRio.Utils;
+using SOLVODEX_MEET.Utils;
+using WpfAppTest;
+using WpfAppTest.Model;
+
+namespace FentaLia.Tests
+{
+    /// <summary>
+    /// 另一代界面的基础：NetworkManager 对后端的请求与错误，AppStorage，语言记录
+    /// </summary>
+    public class OtherGenerationTests
+    {
+        private static Task Login(string token) =>
+            UserManager.Instance.InsertData("u1", Config.True, "", "Tom", "", "", token);
+
+        // 会员页：GET 带查询参数与登录 Token，返回 result
+        [Fact]
+        public async Task GetSendsQueryAndTokenAndReturnsResult()
+        {
+            await Login("Bearer g1");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":{\"title\":\"会员\",\"goods\":[{\"id\":\"7\",\"goodName\":\"月卡\",\"price\":30}]}}"));
+
+            MemberBean bean = await NetworkManager.GetAsync<MemberBean>("api/Good/GetGoodDetailInfo", new { type = "1" });
+
+            Assert.Equal(("会员", "月卡", 30.0), (bean.Title, bean.Goods[0].GoodName, bean.Goods[0].Price));
+            var request = Assert.Single(server.Requests);
+            Assert.Equal(("GET", "/api/Good/GetGoodDetailInfo?type=1"), (request.Method, request.PathAndQuery));
+            Assert.Equal("Bearer g1", request.Headers["Authorization"]);
+        }
+
+        // 扣费：POST json 正文，数字结果按字符串取回（扣费单号）
+        [Fact]
+        public async Task PostSendsJsonBodyAndReadsNumberAsString()
+        {
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":123456}"));
+
+            string deductionNo = await NetworkManager.PostAsync<string>("api/Member/BeginTranslateV2", new { functionType = 2, status = 1 });
+
+            Assert.Equal("123456", deductionNo);
+            var request = Assert.Single(server.Requests);
+            Assert.Equal(2, JsonConvert.DeserializeAnonymousType(request.Body, new { functionType = 0 })!.functionType);
+        }
+
+        // 业务失败：后端的提示成为 ApiException 的 Message（界面据此判断“余额不足”）
+        [Fact]
+        public async Task FailedResultThrowsApiExceptionWithBackendMessage()
+        {
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":false,\"message\":\"余额不足\"}"));
+
+            var ex = await Assert.ThrowsAsync<ApiException>(() => NetworkManager.PostAsync<string>("api/Order/AddNewOrder", new { id = 1 }));
+
+            Assert.Equal("余额不足", ex.Message);
+        }
+
+        // 非200：ApiException 带状态码
+        [Fact]
+        public async Task ServerErrorThrowsApiExceptionWithStatus()
+        {
+            using var server = new LocalServer(_ => (500, "oops"));
+
+            var ex = await Assert.ThrowsAsync<ApiException>(() => NetworkManager.GetAsync<string>("api/x/y", null));
+
+            Assert.Equal(500, ex.Code);
+        }
+
+        // 401：清除本地登录
+        [Fact]
+        public async Task UnauthorizedThrowsAndClearsLogin()
+        {
+            await Login("Bearer old");
+            using var server = new LocalServer(_ => (401, ""));
+
+            var ex = await Assert.ThrowsAsync<ApiException>(() => NetworkManager.GetAsync<string>("api/Member/GetUserInfo", null));
+
+            Assert.Equal(401, ex.Code);
+            for (int i = 0; i < 50 && UserManager.Instance.GetBasicData().IsLogin == 1; i++) await Task.Delay(100);
+            Assert.Equal(0, UserManager.Instance.GetBasicData().IsLogin);
+        }
+
+        // AI 对话：流式结果逐行交给 onMessage，读完调 onComplete
+        [Fact]
+        public async Task StreamDeliversEachLineThenCompletes()
+        {
+            using var server = new LocalServer(_ => (200, "data:你好\ndata:[DONE]\n"));
+            var lines = new List<string>();
+            bool completed = false;
+            string? error = null;
+
+            await NetworkManager.StreamAsync("api/Ai/StreamChatV2", new { question = "hi" }, lines.Add, () => completed = true, e => error = e, CancellationToken.None);
+
+            Assert.Equal(new[] { "data:你好", "data:[DONE]" }, lines);
+            Assert.True(completed);
+            Assert.Null(error);
+        }
+
+        [Fact]
+        public void AppStorageKeepsValueAcrossInstances()
+        {
+            string key = "test" + Guid.NewGuid().ToString("N");
+            new AppStorage().Put(key, 24);
+
+            Assert.Equal(24, new AppStorage().Get(key, 16));
+            Assert.Equal(16, new AppStorage().Get(key + "x", 16));
+        }
+
+        // 各功能页把所选语言存在自己的键下，打开时按功能类型读回；没存过的功能为 null
+        [Fact]
+        public void LanRecordIsReadBackByFunctionType()
+        {
+            AppStorage.Instance.Put("LanRecordDouble", JsonConvert.SerializeObject(new LanRecordBean("英语", "en-US", "中文", "zh-Hans", "双语同传", 18), JsonUtil.Settings));
+            AppStorage.Instance.Put("LanRecordHeadset", JsonConvert.SerializeObject(new LanRecordBean("日语", "ja-JP", "中文", "zh-Hans", "耳机翻译", 17), JsonUtil.Settings));
+
+            Assert.Equal(("en-US", "zh-Hans"), (UserUtils.GetLanRecord(18)!.FromKey, UserUtils.GetLanRecord(18)!.ToKey));
+            Assert.Equal("ja-JP", UserUtils.GetLanRecord(17)!.FromKey);
+            Assert.Null(UserUtils.GetLanRecord(5));
+        }
+    }
+}
