@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WpfAppTest.Common;
 using WpfAppTest.Contant;
+using QualaRio.Utils;
 
 namespace WpfAppTest.dialog
 {
