@@ -1,0 +1,121 @@
+using System.Text.Json.Nodes;
+using FentaLia.Sqlite;
+using FentaLia.Tests.Support;
+using WpfAppTest;
+using WpfAppTest.Common;
+using WpfAppTest.Contant;
+using WpfAppTest.HttpUtis;
+using WpfAppTest.Model;
+
+namespace FentaLia.Tests
+{
+    /// <summary>
+    /// 会员与支付：下单、取支付码、会员商品，以及“只有后端说已付才算付费”
+    /// </summary>
+    public class AccountTests
+    {
+        private static async Task LoginWithoutBalance(string token)
+        {
+            await UserManager.Instance.InsertData("u1", Config.True, "", "Tom", "", "", token);
+            await UserManager.Instance.UpdateData("u1", Config.True, "", "Tom", "", 0, 0, 0, 0, 0, 0, 0, 0);
+        }
+
+        // 下单：如会员页一样发 goodId/quantity 带 Token，读回订单号（Message 为空则直接打开支付码）
+        [Fact]
+        public async Task OrderRequestSendsTheGoodAndReadsTheOrderNo()
+        {
+            await LoginWithoutBalance("Bearer a1");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"message\":\"\",\"result\":\"NO123\"}"));
+
+            var json = new JsonObject { ["goodId"] = "g2", ["quantity"] = 1 }.ToString();
+            var result = await HttpUtils.BasePost<string>(json, HttpUrl.GetOrder, true, 30);
+
+            Assert.True(result.IsSucceed);
+            Assert.True(string.IsNullOrEmpty(result.Message));
+            Assert.Equal("NO123", result.Result);
+            var request = Assert.Single(server.Requests);
+            Assert.Equal(("POST", "/" + HttpUrl.GetOrder), (request.Method, request.PathAndQuery));
+            Assert.Equal("Bearer a1", request.Headers["Authorization"]);
+            var body = JsonNode.Parse(request.Body)!;
+            Assert.Equal(("g2", 1), ((string)body["goodId"]!, (int)body["quantity"]!));
+        }
+
+        // 支付：PayCodeWindow 以订单号取微信支付二维码地址
+        [Fact]
+        public async Task PayRequestSendsTheOrderNoAndReadsTheCodeUrl()
+        {
+            await LoginWithoutBalance("Bearer a2");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":\"weixin://wxpay/bizpayurl?pr=abc\"}"));
+
+            var response = await HttpUtils.BaseGetAsync<string>(HttpUrl.WechatPay, new Dictionary<string, string> { { "orderNo", "NO123" } }, true, 30);
+
+            Assert.True(response.IsSucceed);
+            Assert.Equal("weixin://wxpay/bizpayurl?pr=abc", response.Result);
+            var request = Assert.Single(server.Requests);
+            Assert.Equal(("GET", "/" + HttpUrl.WechatPay + "?orderNo=NO123"), (request.Method, request.PathAndQuery));
+            Assert.Equal("Bearer a2", request.Headers["Authorization"]);
+        }
+
+        // 会员页：按 typeId 取会员卡，读出标题和商品（名称、价格、每日点数、Id）
+        [Fact]
+        public async Task MemberCardAndGoodsAreReadFromTheReply()
+        {
+            await LoginWithoutBalance("Bearer a3");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":{\"title\":\"黄金会员\",\"description\":\"每日刷新\"," +
+                "\"goods\":[{\"id\":\"g1\",\"goodName\":\"月卡\",\"price\":30,\"point\":100},{\"id\":\"g2\",\"goodName\":\"季卡\",\"price\":80.5,\"point\":120}]}}"));
+
+            var result = await HttpUtils.BaseGetAsync<MemberBean>(HttpUrl.GetMemberInfo, new Dictionary<string, string> { { "typeId", "2" } }, true, 30);
+
+            Assert.True(result.IsSucceed);
+            Assert.Equal(("黄金会员", "每日刷新"), (result.Result.Title, result.Result.Description));
+            Assert.Equal(2, result.Result.Goods.Count);
+            var good = result.Result.Goods[1];
+            Assert.Equal(("g2", "季卡", 80.5, 120.0), (good.Id, good.GoodName, good.Price, good.Point));
+            Assert.EndsWith("?typeId=2", Assert.Single(server.Requests).PathAndQuery);
+        }
+
+        // 下单和取支付码成功都不算付费：余额/会员只来自后端的用户信息
+        [Fact]
+        public async Task MembershipComesOnlyFromTheBackendsUserInfo()
+        {
+            await LoginWithoutBalance("Bearer a4");
+            string userInfo = "{\"isSucceed\":true,\"result\":{\"id\":\"u1\",\"nickName\":\"Tom\",\"residualPoint\":0}}";
+            using var server = new LocalServer(r =>
+                r.PathAndQuery.StartsWith("/" + HttpUrl.GetOrder) ? (200, "{\"isSucceed\":true,\"result\":\"NO9\"}") :
+                r.PathAndQuery.StartsWith("/" + HttpUrl.UserInfo) ? (200, userInfo) :
+                (200, "{\"isSucceed\":true,\"result\":\"weixin://pay\"}"));
+
+            var order = await HttpUtils.BasePost<string>(new JsonObject { ["goodId"] = "g1", ["quantity"] = 1 }.ToString(), HttpUrl.GetOrder, true, 30);
+            var pay = await HttpUtils.BaseGetAsync<string>(HttpUrl.AliPay, new Dictionary<string, string> { { "orderNo", order.Result } }, true, 30);
+            Assert.Equal(("NO9", "weixin://pay"), (order.Result, pay.Result));
+            for (int type = 1; type <= 6; type++)
+            {
+                Assert.False(await OftenUtils.IsHaveMoney(type));
+            }
+
+            // 后端的用户信息里有套餐（4 天数）和会员：写入本地后才可用
+            userInfo = "{\"isSucceed\":true,\"result\":{\"id\":\"u1\",\"nickName\":\"Tom\",\"residualPoint\":0," +
+                "\"vipInfos\":{\"type\":2,\"duration\":30,\"point\":100},\"tariffInfos\":[{\"type\":4,\"duration\":7,\"point\":0}]}}";
+            OftenUtils.GetUserInfo();
+            for (int i = 0; i < 50 && UserManager.Instance.GetBasicData().HighDays == 0; i++) await Task.Delay(100);
+
+            Assert.Equal(7, UserManager.Instance.GetBasicData().HighDays);
+            Assert.True(await OftenUtils.IsHaveMoney(1));
+            Assert.False(await OftenUtils.IsHaveMoney(5));
+        }
+
+        // 错误：支付接口回的不是二维码地址（无法解析）时按失败返回，页面不会生成二维码
+        [Fact]
+        public async Task PayReplyThatCannotBeReadIsNotSucceeded()
+        {
+            await LoginWithoutBalance("Bearer a5");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":{\"url\":\"weixin://pay\"}}"));
+
+            var response = await HttpUtils.BaseGetAsync<string>(HttpUrl.WechatPay, new Dictionary<string, string> { { "orderNo", "NO1" } }, true, 30);
+
+            Assert.False(response.IsSucceed);
+            Assert.Null(response.Result);
+            Assert.NotEqual(Config.TokenError, response.Message);
+        }
+    }
+}
