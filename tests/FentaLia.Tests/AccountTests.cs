@@ -85,9 +85,11 @@ namespace FentaLia.Tests
                 r.PathAndQuery.StartsWith("/" + HttpUrl.UserInfo) ? (200, userInfo) :
                 (200, "{\"isSucceed\":true,\"result\":\"weixin://pay\"}"));
 
-            var order = await HttpUtils.BasePost<string>(new JsonObject { ["goodId"] = "g1", ["quantity"] = 1 }.ToString(), HttpUrl.GetOrder, true, 30);
+            // 屏幕会员/超精页下单不写请求头参数：也须带登录 Token
+            var order = await HttpUtils.BasePost<string>(new JsonObject { ["goodId"] = "g1", ["quantity"] = 1 }.ToString(), HttpUrl.GetOrder);
             var pay = await HttpUtils.BaseGetAsync<string>(HttpUrl.AliPay, new Dictionary<string, string> { { "orderNo", order.Result } }, true, 30);
             Assert.Equal(("NO9", "weixin://pay"), (order.Result, pay.Result));
+            Assert.All(server.Requests, r => Assert.Equal("Bearer a4", r.Headers["Authorization"]));
             for (int type = 1; type <= 6; type++)
             {
                 Assert.False(await OftenUtils.IsHaveMoney(type));

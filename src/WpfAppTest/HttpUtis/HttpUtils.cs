@@ -30,7 +30,7 @@ namespace WpfAppTest.HttpUtis
         /// <param name="json"></param>
         /// <param name="url"></param>
         /// <returns></returns>
-        public static async Task<BaseResponse<T>> BasePost<T>(string json, string url, bool isHaveHead = false, int timeout = 30)
+        public static async Task<BaseResponse<T>> BasePost<T>(string json, string url, bool isHaveHead = true, int timeout = 30)
         {
             var options = new RestClientOptions(OftenUtils.GetBaseUrl())
             {
@@ -127,7 +127,7 @@ namespace WpfAppTest.HttpUtis
         /// <param name="url"></param>
         /// <param name="parameters"></param>
         /// <returns></returns>
-        public static async Task<BaseResponse<T>> BaseGetAsync<T>(string url, Dictionary<string, string>? parameters = null, bool isHaveHead = false, int timeout = 30)
+        public static async Task<BaseResponse<T>> BaseGetAsync<T>(string url, Dictionary<string, string>? parameters = null, bool isHaveHead = true, int timeout = 30)
         {
             var options = new RestClientOptions(OftenUtils.GetBaseUrl())
             {
