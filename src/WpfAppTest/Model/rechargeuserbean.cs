@@ -21,6 +21,7 @@ namespace WpfAppTest.Model
             public string Account { get; set; }
             public double Point { get; set; }
             public string CreateTime { get; set; }
+            public override string ToString() => $"{Account}  {Point}  {CreateTime}";
         }
     }
 }
