@@ -624,7 +624,7 @@ namespace FentaLia.Control.Function
 
                     return;
                 }
-                window.DoubleWindow doubleWindow = new window.DoubleWindow();
+                WindowXaml.DoubleWindow doubleWindow = new WindowXaml.DoubleWindow();
                 doubleWindow.Show();
                 Application.Current.MainWindow = doubleWindow;
                 //发送消息
