@@ -1,5 +1,6 @@
 using FentaLia.SqliteBean;
 using PdfSharp.Drawing;
+using PdfSharp.Fonts;
 using PdfSharp.Pdf;
 
 namespace QualaRio.Utils
@@ -15,6 +16,7 @@ namespace QualaRio.Utils
 
         public static void ExportTranslatePdf(string filePath, List<HistoryListBean> list)
         {
+            GlobalFontSettings.UseWindowsFontsUnderWindows = true;
             using var document = new PdfDocument();
             var font = new XFont("Microsoft YaHei", 12);
             PdfPage page = document.AddPage();
