@@ -53,14 +53,14 @@ namespace FentaLia.Tests
         public async Task ServerErrorReturnsErrorResponseAndLogsIt()
         {
             using var server = new LocalServer(_ => (500, "oops"));
-            long before = CoreTests.Count("SELECT COUNT(*) FROM Log WHERE Title LIKE '%StatusCode非200%api/x/y%'");
+            string path = "api/x/" + Guid.NewGuid().ToString("N");
 
-            var response = await HttpUtils.BaseGetAsync<string>("api/x/y", new Dictionary<string, string> { { "id", "7" } });
+            var response = await HttpUtils.BaseGetAsync<string>(path, new Dictionary<string, string> { { "id", "7" } });
 
             Assert.False(response.IsSucceed);
             Assert.NotEqual(Config.TokenError, response.Message);
-            Assert.Equal("/api/x/y?id=7", Assert.Single(server.Requests).PathAndQuery);
-            Assert.Equal(before + 1, CoreTests.Count("SELECT COUNT(*) FROM Log WHERE Title LIKE '%StatusCode非200%api/x/y%' AND IsSuccess = 'False'"));
+            Assert.Equal($"/{path}?id=7", Assert.Single(server.Requests).PathAndQuery);
+            Assert.Equal(1, CoreTests.Count($"SELECT COUNT(*) FROM Log WHERE Title LIKE '%StatusCode非200%{path}%' AND IsSuccess = 'False'"));
         }
 
         // 余额：各功能只认自己的点数/天数和通用点数；没有余额不可用
