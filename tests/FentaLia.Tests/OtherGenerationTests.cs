@@ -119,5 +119,19 @@ namespace FentaLia.Tests
             Assert.Equal("ja-JP", UserUtils.GetLanRecord(17)!.FromKey);
             Assert.Null(UserUtils.GetLanRecord(5));
         }
+
+        // 余额：另一代页面的功能类型按本版 IsHaveMoney 的规则判断（只有超精点数时只能用超精/双语）
+        [Fact]
+        public async Task IsCanUseChecksTheBalanceOfTheFunction()
+        {
+            await Login("Bearer c");
+            await UserManager.Instance.UpdateData("u1", Config.True, "", "Tom", "", 0, 0, 0, 0, 0, 5, 0, 0);
+
+            Assert.True(OftenUtlis.IsCanUse(1));
+            Assert.True(OftenUtlis.IsCanUse(18));
+            Assert.False(OftenUtlis.IsCanUse(2));
+            Assert.False(OftenUtlis.IsCanUse(13));
+            Assert.False(OftenUtlis.IsCanUse(6));
+        }
     }
 }
