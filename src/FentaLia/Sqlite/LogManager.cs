@@ -1,6 +1,3 @@
-using Microsoft.Data.Sqlite;
-using WpfAppTest.Contant;
-
 namespace FentaLia.Sqlite
 {
     /// <summary>
@@ -13,28 +10,15 @@ namespace FentaLia.Sqlite
 
         private LogManager()
         {
-            using var connection = new SqliteConnection(Contants.Sqlite);
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = @"CREATE TABLE IF NOT EXISTS Log (Id INTEGER PRIMARY KEY AUTOINCREMENT, Title TEXT, Content TEXT,
-                CreateTime TEXT, Duration TEXT, IsSuccess TEXT, Type INTEGER)";
-            command.ExecuteNonQuery();
+            SqliteExec.Execute(@"CREATE TABLE IF NOT EXISTS Log (Id INTEGER PRIMARY KEY AUTOINCREMENT, Title TEXT, Content TEXT,
+                CreateTime TEXT, Duration TEXT, IsSuccess TEXT, Type INTEGER)");
         }
 
         public async Task InsertLog(string title, string content, string createTime, string duration, string isSuccess, int type)
         {
-            using var connection = new SqliteConnection(Contants.Sqlite);
-            await connection.OpenAsync();
-            using var command = connection.CreateCommand();
-            command.CommandText = @"INSERT INTO Log (Title, Content, CreateTime, Duration, IsSuccess, Type)
-                VALUES ($title, $content, $time, $duration, $success, $type)";
-            command.Parameters.AddWithValue("$title", title ?? "");
-            command.Parameters.AddWithValue("$content", content ?? "");
-            command.Parameters.AddWithValue("$time", createTime ?? "");
-            command.Parameters.AddWithValue("$duration", duration ?? "");
-            command.Parameters.AddWithValue("$success", isSuccess ?? "");
-            command.Parameters.AddWithValue("$type", type);
-            await command.ExecuteNonQueryAsync();
+            await SqliteExec.ExecuteAsync(@"INSERT INTO Log (Title, Content, CreateTime, Duration, IsSuccess, Type)
+                VALUES ($title, $content, $time, $duration, $success, $type)", ("$title", title ?? ""), ("$content", content ?? ""),
+                ("$time", createTime ?? ""), ("$duration", duration ?? ""), ("$success", isSuccess ?? ""), ("$type", type));
         }
     }
 }

@@ -1,6 +1,4 @@
 using FentaLia.SqliteBean;
-using Microsoft.Data.Sqlite;
-using WpfAppTest.Contant;
 
 namespace FentaLia.Sqlite
 {
@@ -14,38 +12,19 @@ namespace FentaLia.Sqlite
 
         private SetBasicManager()
         {
-            Execute(@"CREATE TABLE IF NOT EXISTS SetBasic (Id INTEGER PRIMARY KEY, IsMic INTEGER, FontSize INTEGER, CaptionsType INTEGER,
+            SqliteExec.Execute(@"CREATE TABLE IF NOT EXISTS SetBasic (Id INTEGER PRIMARY KEY, IsMic INTEGER, FontSize INTEGER, CaptionsType INTEGER,
                 DefaultRow INTEGER, DefaultBackroud INTEGER, OriginalColor INTEGER, TranslationColor INTEGER)");
-            Execute("INSERT OR IGNORE INTO SetBasic VALUES (1, 1, 20, 0, 2, 1, 0, 0)");
-        }
-
-        private static void Execute(string sql, int value = 0)
-        {
-            using var connection = new SqliteConnection(Contants.Sqlite);
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = sql;
-            command.Parameters.AddWithValue("$value", value);
-            command.ExecuteNonQuery();
+            SqliteExec.Execute("INSERT OR IGNORE INTO SetBasic VALUES (1, 1, 20, 0, 2, 1, 0, 0)");
         }
 
         private static Task Set(string column, int value)
         {
-            return Task.Run(() => Execute($"UPDATE SetBasic SET {column} = $value WHERE Id = 1", value));
+            return Task.Run(() => SqliteExec.Execute($"UPDATE SetBasic SET {column} = $value WHERE Id = 1", ("$value", value)));
         }
 
         public SetBasicBean GetData()
         {
-            using var connection = new SqliteConnection(Contants.Sqlite);
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = "SELECT IsMic, FontSize, CaptionsType, DefaultRow, DefaultBackroud, OriginalColor, TranslationColor FROM SetBasic WHERE Id = 1";
-            using var reader = command.ExecuteReader();
-            if (!reader.Read())
-            {
-                return null;
-            }
-            return new SetBasicBean
+            return SqliteExec.Query("SELECT IsMic, FontSize, CaptionsType, DefaultRow, DefaultBackroud, OriginalColor, TranslationColor FROM SetBasic WHERE Id = 1", reader => new SetBasicBean
             {
                 IsMic = reader.GetInt32(0),
                 FontSize = reader.GetInt32(1),
@@ -54,7 +33,7 @@ namespace FentaLia.Sqlite
                 DefaultBackroud = reader.GetInt32(4),
                 OriginalColor = reader.GetInt32(5),
                 TranslationColor = reader.GetInt32(6)
-            };
+            }).FirstOrDefault();
         }
 
         public Task SetMic(int isMic) => Set("IsMic", isMic);

@@ -1,6 +1,4 @@
 using FentaLia.SqliteBean;
-using Microsoft.Data.Sqlite;
-using WpfAppTest.Contant;
 
 namespace FentaLia.Sqlite
 {
@@ -14,28 +12,9 @@ namespace FentaLia.Sqlite
 
         private UserManager()
         {
-            using var connection = Open();
-            Execute(connection, @"CREATE TABLE IF NOT EXISTS User (UserId TEXT, IsLogin INTEGER, Head TEXT, NickName TEXT,
+            SqliteExec.Execute(@"CREATE TABLE IF NOT EXISTS User (UserId TEXT, IsLogin INTEGER, Head TEXT, NickName TEXT,
                 ParentStudentCode TEXT, MyStudentCode TEXT, Token TEXT, Type INTEGER, ProvisionalPoint REAL, Duration INTEGER,
                 ResidualPoint REAL, HighPoint REAL, SuperPoint REAL, HighDays INTEGER, ScreenDays INTEGER)");
-        }
-
-        private static SqliteConnection Open()
-        {
-            var connection = new SqliteConnection(Contants.Sqlite);
-            connection.Open();
-            return connection;
-        }
-
-        private static void Execute(SqliteConnection connection, string sql, params (string, object)[] values)
-        {
-            using var command = connection.CreateCommand();
-            command.CommandText = sql;
-            foreach (var (name, value) in values)
-            {
-                command.Parameters.AddWithValue(name, value ?? "");
-            }
-            command.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -45,11 +24,9 @@ namespace FentaLia.Sqlite
         {
             await Task.Run(() =>
             {
-                using var connection = Open();
-                Execute(connection, "DELETE FROM User");
-                Execute(connection, @"INSERT INTO User (UserId, IsLogin, Head, NickName, ParentStudentCode, MyStudentCode, Token, Type, ProvisionalPoint,
+                SqliteExec.Execute(@"DELETE FROM User; INSERT INTO User (UserId, IsLogin, Head, NickName, ParentStudentCode, MyStudentCode, Token, Type, ProvisionalPoint,
                     Duration, ResidualPoint, HighPoint, SuperPoint, HighDays, ScreenDays) VALUES ($id, $login, $head, $name, $parent, $my, $token, 0, 0, 0, 0, 0, 0, 0, 0)",
-                    ("$id", userId), ("$login", isLogin), ("$head", head), ("$name", nickName), ("$parent", parentStudentCode), ("$my", myStudentCode), ("$token", token));
+                    ("$id", userId ?? ""), ("$login", isLogin), ("$head", head ?? ""), ("$name", nickName ?? ""), ("$parent", parentStudentCode ?? ""), ("$my", myStudentCode ?? ""), ("$token", token ?? ""));
             });
         }
 
@@ -76,11 +53,10 @@ namespace FentaLia.Sqlite
         {
             await Task.Run(() =>
             {
-                using var connection = Open();
-                Execute(connection, @"UPDATE User SET IsLogin = $login, Head = $head, NickName = $name, ParentStudentCode = $parent, Type = $type,
+                SqliteExec.Execute(@"UPDATE User SET IsLogin = $login, Head = $head, NickName = $name, ParentStudentCode = $parent, Type = $type,
                     ProvisionalPoint = $pp, Duration = $duration, ResidualPoint = $rp, HighPoint = $hp, SuperPoint = $sp, HighDays = $hd, ScreenDays = $sd"
                     + (clearToken ? ", Token = ''" : "") + " WHERE UserId = $id",
-                    ("$id", userId), ("$login", isLogin), ("$head", head), ("$name", nickName), ("$parent", parentStudentCode), ("$type", type),
+                    ("$id", userId ?? ""), ("$login", isLogin), ("$head", head ?? ""), ("$name", nickName ?? ""), ("$parent", parentStudentCode ?? ""), ("$type", type),
                     ("$pp", provisionalPoint), ("$duration", duration), ("$rp", residualPoint), ("$hp", highPoint), ("$sp", superPoint),
                     ("$hd", highDays), ("$sd", screenDays));
             });
@@ -91,16 +67,8 @@ namespace FentaLia.Sqlite
         /// </summary>
         public UserBean GetBasicData()
         {
-            using var connection = Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = @"SELECT UserId, IsLogin, Head, NickName, ParentStudentCode, MyStudentCode, Token, Type, ProvisionalPoint, Duration,
-                ResidualPoint, HighPoint, SuperPoint, HighDays, ScreenDays FROM User LIMIT 1";
-            using var reader = command.ExecuteReader();
-            if (!reader.Read())
-            {
-                return null;
-            }
-            return new UserBean
+            return SqliteExec.Query(@"SELECT UserId, IsLogin, Head, NickName, ParentStudentCode, MyStudentCode, Token, Type, ProvisionalPoint, Duration,
+                ResidualPoint, HighPoint, SuperPoint, HighDays, ScreenDays FROM User LIMIT 1", reader => new UserBean
             {
                 UserId = reader.GetString(0),
                 IsLogin = reader.GetInt32(1),
@@ -117,7 +85,7 @@ namespace FentaLia.Sqlite
                 SuperPoint = reader.GetDouble(12),
                 HighDays = reader.GetInt32(13),
                 ScreenDays = reader.GetInt32(14)
-            };
+            }).FirstOrDefault();
         }
     }
 }
