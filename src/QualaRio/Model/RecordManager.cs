@@ -1,5 +1,5 @@
-using System.IO;
 using NAudio.Wave;
+using WpfAppTest.Common;
 
 namespace QualaRio.Model
 {
@@ -13,30 +13,23 @@ namespace QualaRio.Model
 
         public event Action<TimeSpan>? OnTimeUpdated;
 
-        private IWaveIn? capture;
-        private WaveFileWriter? writer;
+        private AudioRecorder? recorder;
         private Timer? timer;
 
         public void StartRecording(string path, bool isMic)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-            capture = AudioRecordManager.CreateCapture(isMic);
-            writer = new WaveFileWriter(path, capture.WaveFormat);
-            capture.DataAvailable += (s, a) => writer?.Write(a.Buffer, 0, a.BytesRecorded);
+            recorder = new AudioRecorder(path, AudioRecordManager.CreateCapture(isMic));
             DateTime start = DateTime.Now;
             timer = new Timer(_ => OnTimeUpdated?.Invoke(DateTime.Now - start), null, 1000, 1000);
-            capture.StartRecording();
+            recorder.Start();
         }
 
         public void StopRecording(bool isMic)
         {
             timer?.Dispose();
             timer = null;
-            capture?.StopRecording();
-            capture?.Dispose();
-            capture = null;
-            writer?.Dispose();
-            writer = null;
+            recorder?.Stop();
+            recorder = null;
         }
 
         public void ClearEventHandlers()

@@ -9,15 +9,23 @@ namespace WpfAppTest.Common
     public class AudioRecorder
     {
         private readonly string filePath;
-        private readonly WasapiLoopbackCapture capture = new WasapiLoopbackCapture();
+        private readonly IWaveIn capture;
         private WaveFileWriter? writer;
         private bool isPaused;
 
         public event EventHandler<Exception>? RecordingError;
 
-        public AudioRecorder(string filePath)
+        public AudioRecorder(string filePath) : this(filePath, new WasapiLoopbackCapture())
+        {
+        }
+
+        /// <summary>
+        /// 录任意采集源（麦克风录音 MicrophoneRecorder 也用它）
+        /// </summary>
+        protected internal AudioRecorder(string filePath, IWaveIn capture)
         {
             this.filePath = filePath;
+            this.capture = capture;
             capture.DataAvailable += (s, e) =>
             {
                 if (!isPaused)
