@@ -15,7 +15,7 @@ namespace QualaRio.Utils
     public class UserUtils
     {
         /// <summary>
-        /// 各功能保存语言记录的键
+        /// 各功能保存语言记录的键（1、5、19 无人保存：读到 null，用默认语言；16 由 MoreSsControl 写、读）
         /// </summary>
         private static readonly Dictionary<int, string> LanRecordKeys = new()
         {
