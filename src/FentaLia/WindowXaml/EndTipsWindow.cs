@@ -4,14 +4,14 @@ using WpfAppTest.dialog;
 namespace FentaLia.WindowXaml
 {
     /// <summary>
-    /// 同传结束/余额不足的提示（TipsCommonWindow 的样子）：确定后执行 onSure；type 1 时按钮为“去充值”
+    /// 同传结束/余额不足的提示（TipsCommonWindow 的样子）：确定后执行 onSure；type 1 时按钮为“去充值”；右上角 × 即取消/关闭
     /// </summary>
     public class EndTipsWindow : TipsCommonWindow
     {
         public static EndTipsWindow? _instance;
 
         private EndTipsWindow(bool isCancel, string tips, int type, Action onSure)
-            : base(0, "提示", tips, type == 1 ? "去充值" : "确定", "", !isCancel)
+            : base(0, "提示", tips, type == 1 ? "去充值" : "确定", "", false)
         {
             Topmost = true;
             ((Border)btDesc.Parent).MouseLeftButtonDown += (s, e) => onSure();
