@@ -24,6 +24,7 @@ namespace WpfAppTest
         public static string NOW_TIME = "NOW_TIME";
         public static string ModifierKey = "ModifierKey";
         public static string Key = "Key";
+        public static string IpUrl = "IpUrl";
 
         #endregion
 

@@ -427,7 +427,7 @@ namespace WpfAppTest.HttpUtis
                 {
                     using (HttpClient client = new ())
                     {
-                        string responseBody = await client.GetStringAsync("http://checkip.dyndns.org");
+                        string responseBody = await client.GetStringAsync(SettingTagUtils.GetKeyValue(Config.IpUrl));
                         int first = responseBody.IndexOf("Address: ") + 9;
                         int last = responseBody.LastIndexOf("</body>");
                         return responseBody.Substring(first, last - first);

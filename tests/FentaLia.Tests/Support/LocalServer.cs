@@ -37,6 +37,8 @@ public sealed class LocalServer : IDisposable
         _ = Task.Run(Loop);
         oldBaseUrl = SettingTagUtils.GetKeyValue(Config.BaseUrl);
         SettingTagUtils.UpdateAppConfig(Config.BaseUrl, Url);
+        // the error log's public-IP lookup stays on this machine too (nothing listens on port 1)
+        SettingTagUtils.UpdateAppConfig(Config.IpUrl, "http://127.0.0.1:1/");
     }
 
     private async Task Loop()
