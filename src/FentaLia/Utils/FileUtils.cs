@@ -197,6 +197,15 @@ namespace FentaLia.Utils
             }).Task;
         }
 
+        /// <summary>
+        /// 删除文件或整个文件夹
+        /// </summary>
+        public static void DeleteFile(string path)
+        {
+            if (Directory.Exists(path)) Directory.Delete(path, true);
+            else if (File.Exists(path)) File.Delete(path);
+        }
+
         public static async Task DeleteAllFilesAsync(string folderPath) {
             if (!Directory.Exists(folderPath)) {
                 return; // 文件夹不存在，直接返回

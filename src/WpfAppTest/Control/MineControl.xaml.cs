@@ -9,7 +9,7 @@ using WpfAppTest.MineWindow;
 using WpfAppTest.window;
 using Image = System.Windows.Controls.Image;
 using UserControl = System.Windows.Controls.UserControl;
-using QualaRio.Utils;
+using ClipboardUtils = QualaRio.Utils.ClipboardUtils;
 
 
 namespace WpfAppTest.Control

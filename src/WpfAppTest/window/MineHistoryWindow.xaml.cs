@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using FentaLia.Model;
 using FentaLia.Sqlite;
+using FentaLia.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
