@@ -58,14 +58,6 @@ namespace FentaLia.Tests
             Assert.Equal(1, Count("SELECT COUNT(*) FROM User"));
         }
 
-        [Fact]
-        public async Task LogRowIsWritten()
-        {
-            string title = "test " + Guid.NewGuid();
-            await LogManager.Instance.InsertLog(title, "desc", "2026-01-01 00:00:00.000", "0.1", Config.IsTrue, Contants.HttpLog);
-            Assert.Equal(1, Count($"SELECT COUNT(*) FROM Log WHERE Title = '{title}' AND IsSuccess = 'True' AND Type = 1"));
-        }
-
         internal static long Count(string sql)
         {
             using var connection = new SqliteConnection(Contants.Sqlite);

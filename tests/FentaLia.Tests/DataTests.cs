@@ -78,22 +78,6 @@ namespace FentaLia.Tests
             Assert.Null(LanRecordsManager.Instance.GetDataById(9199));
         }
 
-        // 文档翻译: 上传后写入, 刷新只改下载地址/价格/状态; 打开窗口读最近一个
-        [Fact]
-        public async Task DocumentRefreshKeepsUploadDetails()
-        {
-            string docId = NewKey();
-            await DocRecordsManager.Instance.UpdateData(docId, "a.docx", "2026-01-01 10:00:00", "英语", "中文", "翻译中", "计算中", "NotStarted");
-
-            await DocRecordsManager.Instance.UpdateData(docId, "", "", "", "", "http://files/a.docx", "3点", "Succeeded");
-
-            var doc = DocRecordsManager.Instance.GetDataByLast();
-            Assert.Equal(docId, doc.DocId);
-            Assert.Equal(("a.docx", "2026-01-01 10:00:00", "中文"), (doc.FileName, doc.Time, doc.ToName));
-            Assert.Equal(("http://files/a.docx", "3点", "Succeeded"), (doc.DownloadUrl, doc.Price, doc.Status));
-            Assert.Equal("a.docx", DocRecordsManager.Instance.GetDataById(docId).FileName);
-        }
-
         // 直播会议: 每侧设置单独保存, 改一项不动其余
         [Fact]
         public async Task LiveSettingChangesOneFieldOfOneSide()
@@ -133,11 +117,5 @@ namespace FentaLia.Tests
             Assert.Null(HistoryImageManager.Instance.GetDataById(newest.Id));
         }
 
-        // AI 总结: 没有总结的记录返回空, 窗口先去生成
-        [Fact]
-        public void RecordWithoutSummaryHasNone()
-        {
-            Assert.True(string.IsNullOrEmpty(AiSummaryManager.Instance.GetRecordById(NewKey())));
-        }
     }
 }

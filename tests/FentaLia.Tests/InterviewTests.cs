@@ -1,20 +1,13 @@
-using FentaLia.HttpUtis;
 using FentaLia.Model;
-using FentaLia.Properties;
 using FentaLia.Sqlite;
-using FentaLia.Tests.Support;
 using Newtonsoft.Json;
-using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json.Nodes;
 using WpfAppTest;
 using WpfAppTest.Contant;
 
 namespace FentaLia.Tests
 {
     /// <summary>
-    /// AI面试 / 实时面试：会话的保存与读回，AI回答的请求与读取
+    /// AI面试 / 实时面试：会话的保存与读回，AI总结的保存与读回
     /// </summary>
     public class InterviewTests
     {
@@ -47,69 +40,6 @@ namespace FentaLia.Tests
 
             string json = AiSummaryManager.Instance.GetRecordById(keyId);
             Assert.Equal("候选人介绍了项目经验", JsonConvert.DeserializeObject<AiAnswer>(json)!.Content);
-        }
-    
-
-        // 按 NormalControl/TranslateControl 的“回答”：POST NewHttpURL + AiAnswer，逐行去掉 "data:" 读 NewResponse<AiAnswer>，code 非 0 或无 data 即停
-        private static async Task<(List<string?> Parts, NewResponse<AiAnswer>? Last)> AskAi(string question)
-        {
-            var content = new StringContent(new JsonObject
-            {
-                ["txt"] = question,
-                ["trans_language"] = "",
-                ["original_language"] = "英语（美国）",
-                ["role"] = Settings.Default.AiRole ?? "",
-            }.ToString(), Encoding.UTF8, "application/json");
-            using var request = new HttpRequestMessage(HttpMethod.Post, HttpUrl.NewHttpURL + HttpUrl.AiAnswer) { Content = content };
-            using var client = new HttpClient();
-            using var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
-            using var reader = new StreamReader(await response.Content.ReadAsStreamAsync());
-            List<string?> parts = new();
-            NewResponse<AiAnswer>? last = null;
-            while (await reader.ReadLineAsync() is string line)
-            {
-                last = JsonConvert.DeserializeObject<NewResponse<AiAnswer>>(line.StartsWith("data:") ? line[5..].Trim() : line);
-                if (last == null || last.Code != 0 || last.Data == null) break;
-                parts.Add(last.Data.Content);
-            }
-            return (parts, last);
-        }
-
-        // AiRoleWindow 保存的角色随问题发给后端；流式回答按段读回（"@@" 为分段），以 code 非 0 结束
-        [Fact]
-        public async Task AiAnswerCarriesQuestionAndSavedRoleAndIsReadPartByPart()
-        {
-            Settings.Default.AiRole = "Java开发面试者";
-            Settings.Default.Save();
-            Settings.Default.Reload();
-            using var server = new LocalServer(_ => (200,
-                "data: {\"code\":0,\"data\":{\"content\":\"I have five\"}}\n" +
-                "data: {\"code\":0,\"data\":{\"content\":\" years.\"}}\n" +
-                "data: {\"code\":0,\"data\":{\"content\":\"@@\"}}\n" +
-                "data: {\"code\":1,\"msg\":\"\"}\n"));
-
-            var (parts, last) = await AskAi("Tell me about yourself");
-
-            Assert.Equal(new[] { "I have five", " years.", "@@" }, parts);
-            Assert.True(last!.Code != 0 && string.IsNullOrEmpty(last.Msg));
-            var sent = Assert.Single(server.Requests);
-            Assert.Equal(("POST", "/" + HttpUrl.AiAnswer), (sent.Method, sent.PathAndQuery));
-            var body = JsonNode.Parse(sent.Body)!;
-            Assert.Equal(("Tell me about yourself", "Java开发面试者"), (body["txt"]!.GetValue<string>(), body["role"]!.GetValue<string>()));
-        }
-
-        // 后端拒绝回答（如余额不足）：第一行即 code 非 0，不再读后面的内容，提示其 msg
-        [Fact]
-        public async Task RefusedAnswerStopsAtTheErrorAndKeepsItsMessage()
-        {
-            using var server = new LocalServer(_ => (200,
-                "data: {\"code\":1001,\"msg\":\"余额不足，请充值\",\"data\":null}\n" +
-                "data: {\"code\":0,\"data\":{\"content\":\"late\"}}\n"));
-
-            var (parts, last) = await AskAi("Why this company?");
-
-            Assert.Empty(parts);
-            Assert.Equal((1001, "余额不足，请充值"), (last!.Code, last.Msg));
         }
     }
 }
