@@ -20,40 +20,30 @@ namespace FentaLia.Tests
             await UserManager.Instance.UpdateData("u1", Config.True, "", "Tom", "", 0, 0, 0, 0, 0, 0, 0, 0);
         }
 
-        // 下单：如会员页一样发 goodId/quantity 带 Token，读回订单号（Message 为空则直接打开支付码）
+        // 下单后取支付码：如会员页一样发 goodId/quantity 带 Token，读回订单号和提示（有提示时先弹 PayTipsWindow），
+        // 再如 PayCodeWindow 一样以订单号取微信支付二维码地址
         [Fact]
-        public async Task OrderRequestSendsTheGoodAndReadsTheOrderNo()
+        public async Task OrderThenPayCodeAsThePagesRequestThem()
         {
             await LoginWithoutBalance("Bearer a1");
-            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"message\":\"\",\"result\":\"NO123\"}"));
+            using var server = new LocalServer(r => r.Method == "POST"
+                ? (200, "{\"isSucceed\":true,\"message\":\"已有未支付订单\",\"result\":\"NO123\"}")
+                : (200, "{\"isSucceed\":true,\"result\":\"weixin://wxpay/bizpayurl?pr=abc\"}"));
 
             var json = new JsonObject { ["goodId"] = "g2", ["quantity"] = 1 }.ToString();
-            var result = await HttpUtils.BasePost<string>(json, HttpUrl.GetOrder, true, 30);
+            var order = await HttpUtils.BasePost<string>(json, HttpUrl.GetOrder, true, 30);
+            var pay = await HttpUtils.BaseGetAsync<string>(HttpUrl.WechatPay, new Dictionary<string, string> { { "orderNo", order.Result } }, true, 30);
 
-            Assert.True(result.IsSucceed);
-            Assert.True(string.IsNullOrEmpty(result.Message));
-            Assert.Equal("NO123", result.Result);
-            var request = Assert.Single(server.Requests);
-            Assert.Equal(("POST", "/" + HttpUrl.GetOrder), (request.Method, request.PathAndQuery));
-            Assert.Equal("Bearer a1", request.Headers["Authorization"]);
-            var body = JsonNode.Parse(request.Body)!;
+            Assert.True(order.IsSucceed);
+            Assert.Equal(("已有未支付订单", "NO123"), (order.Message, order.Result));
+            Assert.True(pay.IsSucceed);
+            Assert.Equal("weixin://wxpay/bizpayurl?pr=abc", pay.Result);
+            var requests = server.Requests.ToArray();
+            Assert.Equal(("POST", "/" + HttpUrl.GetOrder), (requests[0].Method, requests[0].PathAndQuery));
+            var body = JsonNode.Parse(requests[0].Body)!;
             Assert.Equal(("g2", 1), ((string)body["goodId"]!, (int)body["quantity"]!));
-        }
-
-        // 支付：PayCodeWindow 以订单号取微信支付二维码地址
-        [Fact]
-        public async Task PayRequestSendsTheOrderNoAndReadsTheCodeUrl()
-        {
-            await LoginWithoutBalance("Bearer a2");
-            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":\"weixin://wxpay/bizpayurl?pr=abc\"}"));
-
-            var response = await HttpUtils.BaseGetAsync<string>(HttpUrl.WechatPay, new Dictionary<string, string> { { "orderNo", "NO123" } }, true, 30);
-
-            Assert.True(response.IsSucceed);
-            Assert.Equal("weixin://wxpay/bizpayurl?pr=abc", response.Result);
-            var request = Assert.Single(server.Requests);
-            Assert.Equal(("GET", "/" + HttpUrl.WechatPay + "?orderNo=NO123"), (request.Method, request.PathAndQuery));
-            Assert.Equal("Bearer a2", request.Headers["Authorization"]);
+            Assert.Equal(("GET", "/" + HttpUrl.WechatPay + "?orderNo=NO123"), (requests[1].Method, requests[1].PathAndQuery));
+            Assert.All(requests, r => Assert.Equal("Bearer a1", r.Headers["Authorization"]));
         }
 
         // 会员页：按 typeId 取会员卡，读出标题和商品（名称、价格、每日点数、Id）
