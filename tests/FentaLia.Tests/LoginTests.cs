@@ -68,5 +68,12 @@ namespace FentaLia.Tests
             Assert.Equal((0, "", ""), (user.IsLogin, user.Token, user.NickName));
             Assert.Equal("", await OftenUtils.GetTokenAsync());
         }
+
+        // 手机登录页的国家列表来自 Json/country.json，默认区号 86 要在其中（否则下拉框无选中项）
+        [Fact]
+        public void CountryListHoldsTheDefaultAreaCode()
+        {
+            Assert.Contains(OftenUtils.getCountryList(), item => item.Value == "86");
+        }
     }
 }

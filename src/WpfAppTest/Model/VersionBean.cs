@@ -6,6 +6,6 @@ namespace WpfAppTest.Model
         public int Code { get; set; }
         public string Content { get; set; }
         public string Package { get; set; }
-        public bool? IsForce { get; set; }
+        public bool IsForce { get; set; }
     }
 }
