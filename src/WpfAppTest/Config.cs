@@ -40,27 +40,27 @@ namespace WpfAppTest
         public static string NoPoint = "余额不足";
 
         //文档翻译状态
-        public static string FILE_INCOMPLETE = "INCOMPLETE";
-        public static string FILE_SUCCESS = "SUCCESS";
-        public static string FILE_ERROR = "ERROR";
+        public static string FILE_INCOMPLETE = "NotStarted";
+        public static string FILE_SUCCESS = "Succeeded";
+        public static string FILE_ERROR = "Failed";
 
         #endregion
 
         #region 功能类型（语言记录、历史记录、扣费）
 
-        public static int HighType = 1;
-        public static int SuperType = 2;
-        public static int VoiceType = 3;
-        public static int HeadsetType = 4;
-        public static int LiveType = 5;
-        public static int PictureType = 6;
-        public static int ScreenType = 7;
-        public static int FileType = 8;
-        public static int DoubleType = 9;
+        public static int HighType = 2;
+        public static int SuperType = 1;
+        public static int VoiceType = 4;
+        public static int HeadsetType = 17;
+        public static int LiveType = 16;
+        public static int PictureType = 5;
+        public static int ScreenType = 13;
+        public static int FileType = 6;
+        public static int DoubleType = 18;
         public static int AnswerType = 10;
         public static int AnswerNormalType = 11;
         public static int LeftLiveType = 12;
-        public static int RightLiveType = 13;
+        public static int RightLiveType = 14;
 
         #endregion
 

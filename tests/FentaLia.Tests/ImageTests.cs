@@ -74,7 +74,7 @@ namespace FentaLia.Tests
             string docId = Guid.NewGuid().ToString("N");
             using var server = new LocalServer(r => r.Method == "POST"
                 ? (200, "{\"isSucceed\":true,\"result\":\"" + docId + "\"}")
-                : (200, "{\"isSucceed\":true,\"result\":{\"status\":\"SUCCESS\",\"url\":\"http://files/a.docx\",\"price\":3}}"));
+                : (200, "{\"isSucceed\":true,\"result\":{\"status\":\"Succeeded\",\"url\":\"http://files/a.docx\",\"price\":3}}"));
 
             var upload = await HttpUtils.BasePostFile<string>(HttpUrl.TranslateDoc + "source=EN&to=ZH", doc, true);
             await DocRecordsManager.Instance.UpdateData(upload.Result, "a.docx", "2026-01-05 10:00:00", "英语", "中文", "翻译中", "计算中", Config.FILE_INCOMPLETE);
