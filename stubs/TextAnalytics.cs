@@ -1,6 +1,7 @@
 // Stand-in for Azure.AI.TextAnalytics (language detection, a cloud service not served by NuGet here):
-// it makes no call and detects nothing.
+// it makes no call and hands the detection on to the offline SearchPioneer.Lingua detector.
 using Azure;
+using Lingua;
 
 namespace Azure.AI.TextAnalytics
 {
@@ -13,8 +14,20 @@ namespace Azure.AI.TextAnalytics
 
     public class TextAnalyticsClient
     {
+        private static readonly Lazy<LanguageDetector> detector = new(() => LanguageDetectorBuilder.FromAllLanguages().Build());
+
         public TextAnalyticsClient(Uri endpoint, AzureKeyCredential credential) { }
 
-        public DetectedLanguage DetectLanguage(string document) => new DetectedLanguage { Name = "", Iso6391Name = "" };
+        public DetectedLanguage DetectLanguage(string document)
+        {
+            var language = detector.Value.DetectLanguageOf(document);
+            var confidences = detector.Value.ComputeLanguageConfidenceValues(document);
+            return new DetectedLanguage
+            {
+                Name = language.ToString(),
+                Iso6391Name = LanguageInfo.IsoCode6391(language).ToString().ToLowerInvariant(),
+                ConfidenceScore = confidences.TryGetValue(language, out var value) ? value : 0
+            };
+        }
     }
 }
