@@ -15,7 +15,6 @@ namespace WpfAppTest
             WindowStyle = WindowStyle.None;
             ResizeMode = ResizeMode.NoResize;
             ShowInTaskbar = false;
-            Topmost = true;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Content = new TextBlock
             {

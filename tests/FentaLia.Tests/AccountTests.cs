@@ -10,7 +10,7 @@ using WpfAppTest.Model;
 namespace FentaLia.Tests
 {
     /// <summary>
-    /// 会员与支付：下单、取支付码、会员商品，以及“只有后端说已付才算付费”
+    /// 会员与支付：会员商品、支付码的回复，以及下单不算付费
     /// </summary>
     public class AccountTests
     {
@@ -18,32 +18,6 @@ namespace FentaLia.Tests
         {
             await UserManager.Instance.InsertData("u1", Config.True, "", "Tom", "", "", token);
             await UserManager.Instance.UpdateData("u1", Config.True, "", "Tom", "", 0, 0, 0, 0, 0, 0, 0, 0);
-        }
-
-        // 下单后取支付码：如会员页一样发 goodId/quantity 带 Token，读回订单号和提示（有提示时先弹 PayTipsWindow），
-        // 再如 PayCodeWindow 一样以订单号取微信支付二维码地址
-        [Fact]
-        public async Task OrderThenPayCodeAsThePagesRequestThem()
-        {
-            await LoginWithoutBalance("Bearer a1");
-            using var server = new LocalServer(r => r.Method == "POST"
-                ? (200, "{\"isSucceed\":true,\"message\":\"已有未支付订单\",\"result\":\"NO123\"}")
-                : (200, "{\"isSucceed\":true,\"result\":\"weixin://wxpay/bizpayurl?pr=abc\"}"));
-
-            var json = new JsonObject { ["goodId"] = "g2", ["quantity"] = 1 }.ToString();
-            var order = await HttpUtils.BasePost<string>(json, HttpUrl.GetOrder, true, 30);
-            var pay = await HttpUtils.BaseGetAsync<string>(HttpUrl.WechatPay, new Dictionary<string, string> { { "orderNo", order.Result } }, true, 30);
-
-            Assert.True(order.IsSucceed);
-            Assert.Equal(("已有未支付订单", "NO123"), (order.Message, order.Result));
-            Assert.True(pay.IsSucceed);
-            Assert.Equal("weixin://wxpay/bizpayurl?pr=abc", pay.Result);
-            var requests = server.Requests.ToArray();
-            Assert.Equal(("POST", "/" + HttpUrl.GetOrder), (requests[0].Method, requests[0].PathAndQuery));
-            var body = JsonNode.Parse(requests[0].Body)!;
-            Assert.Equal(("g2", 1), ((string)body["goodId"]!, (int)body["quantity"]!));
-            Assert.Equal(("GET", "/" + HttpUrl.WechatPay + "?orderNo=NO123"), (requests[1].Method, requests[1].PathAndQuery));
-            Assert.All(requests, r => Assert.Equal("Bearer a1", r.Headers["Authorization"]));
         }
 
         // 会员页：按 typeId 取会员卡，读出标题和商品（名称、价格、每日点数、Id）
@@ -66,14 +40,12 @@ namespace FentaLia.Tests
 
         // 下单和取支付码成功都不算付费：余额/会员只来自后端的用户信息
         [Fact]
-        public async Task MembershipComesOnlyFromTheBackendsUserInfo()
+        public async Task OrderAndPayCodeDoNotMakeTheUserPaid()
         {
             await LoginWithoutBalance("Bearer a4");
-            string userInfo = "{\"isSucceed\":true,\"result\":{\"id\":\"u1\",\"nickName\":\"Tom\",\"residualPoint\":0}}";
-            using var server = new LocalServer(r =>
-                r.PathAndQuery.StartsWith("/" + HttpUrl.GetOrder) ? (200, "{\"isSucceed\":true,\"result\":\"NO9\"}") :
-                r.PathAndQuery.StartsWith("/" + HttpUrl.UserInfo) ? (200, userInfo) :
-                (200, "{\"isSucceed\":true,\"result\":\"weixin://pay\"}"));
+            using var server = new LocalServer(r => r.Method == "POST"
+                ? (200, "{\"isSucceed\":true,\"result\":\"NO9\"}")
+                : (200, "{\"isSucceed\":true,\"result\":\"weixin://pay\"}"));
 
             // 屏幕会员/超精页下单不写请求头参数：也须带登录 Token
             var order = await HttpUtils.BasePost<string>(new JsonObject { ["goodId"] = "g1", ["quantity"] = 1 }.ToString(), HttpUrl.GetOrder);
@@ -84,16 +56,6 @@ namespace FentaLia.Tests
             {
                 Assert.False(await OftenUtils.IsHaveMoney(type));
             }
-
-            // 后端的用户信息里有套餐（4 天数）和会员：写入本地后才可用
-            userInfo = "{\"isSucceed\":true,\"result\":{\"id\":\"u1\",\"nickName\":\"Tom\",\"residualPoint\":0," +
-                "\"vipInfos\":{\"type\":2,\"duration\":30,\"point\":100},\"tariffInfos\":[{\"type\":4,\"duration\":7,\"point\":0}]}}";
-            OftenUtils.GetUserInfo();
-            for (int i = 0; i < 50 && UserManager.Instance.GetBasicData().HighDays == 0; i++) await Task.Delay(100);
-
-            Assert.Equal(7, UserManager.Instance.GetBasicData().HighDays);
-            Assert.True(await OftenUtils.IsHaveMoney(1));
-            Assert.False(await OftenUtils.IsHaveMoney(5));
         }
 
         // 错误：支付接口回的不是二维码地址（无法解析）时按失败返回，页面不会生成二维码

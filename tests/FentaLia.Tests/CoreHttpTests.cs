@@ -63,34 +63,30 @@ namespace FentaLia.Tests
             Assert.Equal(1, CoreTests.Count($"SELECT COUNT(*) FROM Log WHERE Title LIKE '%StatusCode非200%{path}%' AND IsSuccess = 'False'"));
         }
 
-        // 余额：各功能只认自己的点数/天数和通用点数；没有余额不可用
-        [Fact]
-        public async Task IsHaveMoneyCountsOnlyTheBalancesOfTheFunction()
+        // 余额（各工具的付费检查）：GetUserInfo 如页面一样写入后端给的余额，各功能只认自己的点数/天数和通用点数
+        [Theory]
+        [InlineData("", "")]                                            // 没有余额：都不可用
+        [InlineData("{\"type\":4,\"duration\":3}", "3")]               // 屏幕天数：只有屏幕翻译
+        [InlineData("{\"type\":7,\"duration\":3}", "1")]               // 高精天数：只有高精
+        [InlineData("{\"type\":6,\"point\":3}", "14")]                // 高精点数：高精与多语
+        [InlineData("{\"type\":5,\"point\":3}", "24")]                // 超精点数：超精与多语
+        [InlineData("", "12346", "\"vipInfos\":{\"type\":2,\"point\":3},")]  // 会员点数：除充值点数专用的 5 外都可用
+        [InlineData("", "123456", "\"residualPoint\":3,")]              // 充值点数：都可用
+        public async Task IsHaveMoneyCountsOnlyTheBalancesOfTheFunction(string tariff, string usable, string balance = "")
         {
             await Login("Bearer m");
-            async Task Balances(double provisional, double residual, double high, double super, int highDays, int screenDays) =>
-                await UserManager.Instance.UpdateData("u1", Config.True, "", "Tom", "", 0, provisional, 0, residual, high, super, highDays, screenDays);
+            string name = Guid.NewGuid().ToString("N");
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":{\"id\":\"u1\",\"nickName\":\"" + name + "\","
+                + balance + "\"tariffInfos\":[" + tariff + "]}}"));
 
-            await Balances(0, 0, 0, 0, 0, 0);
-            Assert.False(await OftenUtils.IsHaveMoney(1));
-            Assert.False(await OftenUtils.IsHaveMoney(6));
+            OftenUtils.GetUserInfo();
+            for (int i = 0; i < 50 && UserManager.Instance.GetBasicData().NickName != name; i++) await Task.Delay(100);
 
-            await Balances(0, 0, 0, 5, 0, 0);
-            Assert.True(await OftenUtils.IsHaveMoney(2));
-            Assert.True(await OftenUtils.IsHaveMoney(4));
-            Assert.False(await OftenUtils.IsHaveMoney(1));
-            Assert.False(await OftenUtils.IsHaveMoney(3));
-
-            await Balances(0, 0, 0, 0, 3, 0);
-            Assert.True(await OftenUtils.IsHaveMoney(1));
-            Assert.False(await OftenUtils.IsHaveMoney(4));
-
-            await Balances(10, 0, 0, 0, 0, 0);
-            Assert.True(await OftenUtils.IsHaveMoney(6));
-            Assert.False(await OftenUtils.IsHaveMoney(5));
-
-            await Balances(0, 1, 0, 0, 0, 0);
-            Assert.True(await OftenUtils.IsHaveMoney(5));
+            Assert.Equal(name, UserManager.Instance.GetBasicData().NickName);
+            for (int type = 1; type <= 6; type++)
+            {
+                Assert.True(usable.Contains(type.ToString()) == await OftenUtils.IsHaveMoney(type), $"type {type}");
+            }
         }
     }
 }

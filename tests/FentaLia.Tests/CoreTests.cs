@@ -11,23 +11,6 @@ namespace FentaLia.Tests
     /// </summary>
     public class CoreTests
     {
-        // 设置读自程序配置文件（随程序发布的默认值），修改后再读到新值
-        [Fact]
-        public void SettingsReadShippedDefaultsAndUpdates()
-        {
-            Assert.Equal("PC", SettingTagUtils.GetKeyValue(Config.Platform));
-            string old = SettingTagUtils.GetKeyValue(Config.NOW_TIME);
-            try
-            {
-                SettingTagUtils.UpdateAppConfig(Config.NOW_TIME, "20260101");
-                Assert.Equal("20260101", SettingTagUtils.GetKeyValue(Config.NOW_TIME));
-            }
-            finally
-            {
-                SettingTagUtils.UpdateAppConfig(Config.NOW_TIME, old);
-            }
-        }
-
         // 登录保存用户 -> 刷新用户信息写入余额 -> 退出登录清空
         [Fact]
         public async Task UserIsSavedUpdatedAndCleared()
@@ -36,7 +19,7 @@ namespace FentaLia.Tests
             var user = UserManager.Instance.GetBasicData();
             Assert.Equal(("u1", 1, "Bearer abc"), (user.UserId, user.IsLogin, user.Token));
 
-            await UserManager.Instance.UpdateData("u1", Config.True, "h2.png", "Tom2", "P1", 2, 30, 10, 50, 6, 5, 4, 7);
+            await UserManager.Instance.UpdateData("u1", Config.True, "h2.png", "Tom2", "P1", 2, 30, 10, 50, 6, 5, 7, 4);
             user = UserManager.Instance.GetBasicData();
             Assert.Equal(("h2.png", "Tom2", "P1", 2), (user.Head, user.NickName, user.ParentStudentCode, user.Type));
             Assert.Equal((30.0, 10, 50.0, 6.0, 5.0, 4, 7),

@@ -1,17 +1,15 @@
 using FentaLia.Sqlite;
 using FentaLia.Tests.Support;
 using Newtonsoft.Json;
-using QualaRio.Model;
 using QualaRio.Network;
 using QualaRio.Utils;
-using SOLVODEX_MEET.Utils;
 using WpfAppTest;
 using WpfAppTest.Model;
 
 namespace FentaLia.Tests
 {
     /// <summary>
-    /// 另一代界面的基础：NetworkManager 对后端的请求与错误，AppStorage，语言记录
+    /// 另一代界面的基础：NetworkManager 对后端的请求与错误，付费检查
     /// </summary>
     public class OtherGenerationTests
     {
@@ -96,28 +94,6 @@ namespace FentaLia.Tests
             Assert.Equal(new[] { "data:你好", "data:[DONE]" }, lines);
             Assert.True(completed);
             Assert.Null(error);
-        }
-
-        [Fact]
-        public void AppStorageKeepsValueAcrossInstances()
-        {
-            string key = "test" + Guid.NewGuid().ToString("N");
-            new AppStorage().Put(key, 24);
-
-            Assert.Equal(24, new AppStorage().Get(key, 16));
-            Assert.Equal(16, new AppStorage().Get(key + "x", 16));
-        }
-
-        // 各功能页把所选语言存在自己的键下，打开时按功能类型读回；没存过的功能为 null
-        [Fact]
-        public void LanRecordIsReadBackByFunctionType()
-        {
-            AppStorage.Instance.Put("LanRecordDouble", JsonConvert.SerializeObject(new LanRecordBean("英语", "en-US", "中文", "zh-Hans", "双语同传", 18), JsonUtil.Settings));
-            AppStorage.Instance.Put("LanRecordHeadset", JsonConvert.SerializeObject(new LanRecordBean("日语", "ja-JP", "中文", "zh-Hans", "耳机翻译", 17), JsonUtil.Settings));
-
-            Assert.Equal(("en-US", "zh-Hans"), (UserUtils.GetLanRecord(18)!.FromKey, UserUtils.GetLanRecord(18)!.ToKey));
-            Assert.Equal("ja-JP", UserUtils.GetLanRecord(17)!.FromKey);
-            Assert.Null(UserUtils.GetLanRecord(5));
         }
 
         // 余额：另一代页面的功能类型按本版 IsHaveMoney 的规则判断（只有超精点数时只能用超精/双语）

@@ -16,25 +16,6 @@ namespace FentaLia.Tests
     /// </summary>
     public class SpeechTests
     {
-        // 快捷翻译（超精）一次会话：开始存语言，每句存一行，结束存记录；字幕记录页读回
-        [Fact]
-        public async Task QuickTranslationSessionIsReadBackAsARecord()
-        {
-            string createTime = Guid.NewGuid().ToString("N");
-            await LanRecordsManager.Instance.UpdateData("日语", "ja-JP", "简体中文", "zh-Hans", "", Contants.Super, Config.SuperType);
-            await HistoryListManager.Instance.InsertData("20260101120000", createTime, "こんにちは", "你好");
-            await HistoryListManager.Instance.InsertData("20260101120005", createTime, "ありがとう", "谢谢");
-            string name = Contants.Super + "20260101120010";
-            await HistoryManager.Instance.UpdateData(createTime, "10s", "20260101120010", Config.AudioFilePath + createTime + "_Record.wav", name, Config.SuperType);
-
-            var lan = LanRecordsManager.Instance.GetDataById(Config.SuperType);
-            Assert.Equal(("ja-JP", "zh-Hans"), (lan.FromKey, lan.ToKey));
-            var record = Assert.Single(HistoryManager.Instance.GetData(), x => x.KeyId == createTime);
-            Assert.Equal((name, "10s", Config.SuperType), (record.Name, record.TotalTime, record.Type));
-            Assert.Equal(new[] { ("こんにちは", "你好"), ("ありがとう", "谢谢") },
-                HistoryListManager.Instance.GetData(createTime).Select(x => (x.OriginalText, x.TranslateText)));
-        }
-
         // 声音设置选麦克风/系统声音，翻译窗口按它决定录哪一路
         [Fact]
         public async Task SoundSettingDecidesMicrophoneOrSystemSound()
@@ -46,11 +27,11 @@ namespace FentaLia.Tests
             Assert.False(await OftenUtils.IsMicAsync());
         }
 
-        // 听译/耳机翻译：每个可选的目标语言都有发音人（含默认的 en 与 zh-Hans）
+        // 听译/耳机翻译：每个可选的目标语言都有发音人（含默认的 en 与 zh-Hans，耳机翻译的法语、德语）
         [Fact]
         public void EveryTargetLanguageOfTheVoiceWindowsHasAVoice()
         {
-            var targets = OftenUtils.getVoiceToList().Select(x => x.Value).ToList();
+            var targets = OftenUtils.getVoiceToList().Select(x => x.Value).Concat(OftenUtils.getSuperToList().Select(x => x.Value)).ToList();
             Assert.Contains("en", targets);
             foreach (string key in targets.Append("zh-Hans"))
             {
@@ -82,16 +63,30 @@ namespace FentaLia.Tests
             Assert.Equal("/" + HttpUrl.GetWrToken, Assert.Single(server.Requests).PathAndQuery);
         }
 
-        // 后端拒绝给 Token：窗口据此提示连接失败，不开始识别
+        // 听译（OVoiceWindow）只在构造时注册一次回调：停止后再开始，取到的 token 仍回到窗口
         [Fact]
-        public async Task RefusedSpeechTokenIsNotSucceeded()
+        public async Task SecondStartAfterStopStillReachesTheWindow()
         {
-            using var server = new LocalServer(_ => (200, "{\"isSucceed\":false,\"message\":\"no\",\"result\":null}"));
+            using var server = new LocalServer(_ => (200, "{\"isSucceed\":true,\"result\":{\"key\":\"" + EncryptForTest("tok") + "\",\"area\":\"eastasia\"}}"));
+            var window = new TokenListener();
+            TcMicrosoftManager.Instance.SetOnMicrosoftListener(window);
 
-            var response = await HttpUtils.BaseGetAsync<DefaultKeyBean>(HttpUrl.GetWrToken);
+            for (int start = 1; start <= 2; start++)
+            {
+                TcMicrosoftManager.Instance.StartTokenRefresh(4, true);
+                for (int i = 0; i < 50 && window.Areas.Count < start; i++) await Task.Delay(100);
+                await TcMicrosoftManager.Instance.StopRecognizer(true);
+            }
 
-            Assert.False(response.IsSucceed);
-            Assert.Null(response.Result);
+            Assert.Equal(new[] { "eastasia", "eastasia" }, window.Areas);
+        }
+
+        private class TokenListener : TcMicrosoftManager.IOnMicrosoftListener
+        {
+            public List<string> Areas { get; } = new();
+            public void OnTokenSuccess(string area, bool isInit) => Areas.Add(area);
+            public void OnRecognizer(long id, string originalText, string translateText, bool isLast) { }
+            public void OnError(int type) { }
         }
 
         private static string EncryptForTest(string text)

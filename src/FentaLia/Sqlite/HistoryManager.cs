@@ -26,10 +26,11 @@ namespace FentaLia.Sqlite
         };
 
         /// <summary>
-        /// 保存一条记录, 已有则覆盖
+        /// 保存一条记录, 已有则覆盖; 没有开始过（keyId 为空）则不写
         /// </summary>
         public async Task UpdateData(string keyId, string totalTime, string updateTime, string audioFilePath, string name, int feature)
         {
+            if (string.IsNullOrEmpty(keyId)) return;
             await SqliteExec.ExecuteAsync("INSERT OR REPLACE INTO History (KeyId, TotalTime, UpdateTime, AudioFilePath, Name, Type) VALUES ($keyId, $totalTime, $updateTime, $path, $name, $type)",
                 ("$keyId", keyId), ("$totalTime", totalTime), ("$updateTime", updateTime), ("$path", audioFilePath), ("$name", name), ("$type", feature));
         }

@@ -34,22 +34,22 @@ namespace FentaLia.Sqlite
         /// 更新用户信息与余额
         /// </summary>
         public Task UpdateData(string userId, int isLogin, string head, string nickName, string parentStudentCode, int type, double provisionalPoint,
-            int duration, double residualPoint, double highPoint, double superPoint, int highDays, int screenDays)
+            int duration, double residualPoint, double highPoint, double superPoint, int screenDays, int highDays)
         {
-            return Update(userId, isLogin, head, nickName, parentStudentCode, type, provisionalPoint, duration, residualPoint, highPoint, superPoint, highDays, screenDays, false);
+            return Update(userId, isLogin, head, nickName, parentStudentCode, type, provisionalPoint, duration, residualPoint, highPoint, superPoint, screenDays, highDays, false);
         }
 
         /// <summary>
         /// 退出登录：清空用户信息、余额和Token
         /// </summary>
         public Task ClearData(string userId, int isLogin, string head, string nickName, string parentStudentCode, int type, double provisionalPoint,
-            int duration, double residualPoint, double highPoint, double superPoint, int highDays, int screenDays)
+            int duration, double residualPoint, double highPoint, double superPoint, int screenDays, int highDays)
         {
-            return Update(userId, isLogin, head, nickName, parentStudentCode, type, provisionalPoint, duration, residualPoint, highPoint, superPoint, highDays, screenDays, true);
+            return Update(userId, isLogin, head, nickName, parentStudentCode, type, provisionalPoint, duration, residualPoint, highPoint, superPoint, screenDays, highDays, true);
         }
 
         private async Task Update(string userId, int isLogin, string head, string nickName, string parentStudentCode, int type, double provisionalPoint,
-            int duration, double residualPoint, double highPoint, double superPoint, int highDays, int screenDays, bool clearToken)
+            int duration, double residualPoint, double highPoint, double superPoint, int screenDays, int highDays, bool clearToken)
         {
             await Task.Run(() =>
             {

@@ -105,7 +105,7 @@ namespace FentaLia.Utils
         }
 
         /// <summary>
-        /// 停止识别；isDestroy 时同时停止刷新 token、去掉回调
+        /// 停止识别；isDestroy 时同时停止刷新 token（回调留给窗口下次开始时用）
         /// </summary>
         public async Task StopRecognizer(bool isDestroy)
         {
@@ -120,7 +120,6 @@ namespace FentaLia.Utils
             if (isDestroy)
             {
                 DestroyTokenScheduler();
-                listener = null;
             }
         }
 

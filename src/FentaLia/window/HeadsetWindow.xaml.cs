@@ -421,6 +421,7 @@ public partial class HeadsetWindow : Window
         {
             while (IsStart)
             {
+                count++;
                 if (count == 60)
                 {
                     await Deduction(GetPostJson(2), false, 2);

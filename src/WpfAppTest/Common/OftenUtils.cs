@@ -763,7 +763,7 @@ namespace WpfAppTest.Common
                         {
                             if (info.Type == 4)
                             {
-                                highDays = info.Duration;
+                                screenDays = info.Duration;
                             }
                             else if (info.Type == 5)
                             {
@@ -775,11 +775,11 @@ namespace WpfAppTest.Common
                             }
                             else if (info.Type == 7)
                             {
-                                screenDays = info.Duration;
+                                highDays = info.Duration;
                             }
                         }
                     }
-                    await UserManager.Instance.UpdateData(userId, Config.True, avatar, nickName, parentStudentCode, type, point, duration, residualPoint, highPoint, superPoint, highDays, screenDays);
+                    await UserManager.Instance.UpdateData(userId, Config.True, avatar, nickName, parentStudentCode, type, point, duration, residualPoint, highPoint, superPoint, screenDays, highDays);
                 }
             }
         }

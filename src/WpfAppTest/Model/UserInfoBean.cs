@@ -16,7 +16,7 @@ namespace WpfAppTest.Model
         public double ResidualPoint { get; set; }
         //会员（黄金/钻石）
         public TariffInfo VipInfos { get; set; }
-        //单项套餐：4 高精天数 5 超精点数 6 高精点数 7 屏幕天数
+        //单项套餐：4 屏幕天数 5 超精点数 6 高精点数 7 高精天数
         public List<TariffInfo> TariffInfos { get; set; }
 
         public class TariffInfo

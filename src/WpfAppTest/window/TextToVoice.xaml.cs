@@ -276,6 +276,7 @@ namespace WpfAppTest.window
             {
                 while (IsStart)
                 {
+                    num++;
                     if (num == 60)
                     {
                         //计费
