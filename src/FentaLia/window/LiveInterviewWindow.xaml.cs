@@ -41,8 +41,8 @@ namespace FentaLia.window
         private string LeftToKey = "zh-Hans";
         private string LeftFromTkey = "en";
         private string LeftToTkey = "zh-CN";
-        private bool LeftIsVisibleOriginal = false;
-        private bool LeftIsVisibleTranslate = false;
+        private bool LeftIsVisibleOriginal = true;
+        private bool LeftIsVisibleTranslate = true;
         private string LeftSpokesman = "";
 
         private ObservableCollection<TranslateTextBean> RightTranslateTextBeans = new ObservableCollection<TranslateTextBean>();
@@ -51,8 +51,8 @@ namespace FentaLia.window
         private string RightToKey = "zh-Hans";
         private string RightFromTkey = "en";
         private string RightToTkey = "zh-CN";
-        private bool RightIsVisibleOriginal = false;
-        private bool RightIsVisibleTranslate = false;
+        private bool RightIsVisibleOriginal = true;
+        private bool RightIsVisibleTranslate = true;
         private string RightSpokesman = "";
 
         private TranslationRecognizer? LeftRecognize;
