@@ -75,11 +75,12 @@ namespace FentaLia.Control.Function
             openFileDialog.Title = "选择图片文件";
             if (openFileDialog.ShowDialog() == true)
             {
-                filePath = openFileDialog.FileName;
+                string selectedPath = openFileDialog.FileName;
                 // 检查文件大小是否超过5MB
-                FileInfo fileInfo = new FileInfo(filePath);
+                FileInfo fileInfo = new FileInfo(selectedPath);
                 if (fileInfo.Length <= 5 * 1024 * 1024)
                 {
+                    filePath = selectedPath;
                     // 加载并显示图片
                     BitmapImage bitmap = new BitmapImage(new Uri(filePath));
 
