@@ -291,7 +291,10 @@ namespace FentaLia.Control.Interview
                     WrToken = FentaLia.Utils.Encrypt.DecryptStr(defaultKeyBean.Key);
                     WrArea = defaultKeyBean.Area!;
                     InitSuperTranslate();
-                    await Deduction(1);
+                    if (SpeechReco != null)
+                    {
+                        await Deduction(1);
+                    }
                 }
                 else
                 {
@@ -349,7 +352,7 @@ namespace FentaLia.Control.Interview
                             {
                                 StopSuperTranslate();
                             }
-                            aiInterview?.Close();
+                            Dispatcher.Invoke(() => aiInterview?.Close());
                             SimpleEventBus.Publish(new EventMain { IsSend = true, MainType = 0 });
                         }
                         else if (response.Message.Contains(Config.NoPoint))
@@ -413,8 +416,8 @@ namespace FentaLia.Control.Interview
                     int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
-                        byte[] data1 = new byte[blockSize];
-                        System.Buffer.BlockCopy(a.Buffer, 0, data1, 0, blockSize);
+                        byte[] data1 = new byte[a.BytesRecorded];
+                        System.Buffer.BlockCopy(a.Buffer, 0, data1, 0, a.BytesRecorded);
                         pushStream.Write(data1);
                     };
                     recordCapture.RecordingStopped += (s, a) =>
@@ -428,6 +431,7 @@ namespace FentaLia.Control.Interview
             }
             catch (Exception ex)
             {
+                SpeechReco = null!;
                 SetStartState(0);
                 OftenUtils.InsertLog("初始化超精时发生异常", ex.ToString());
                 if (ex.Message.Contains("Speech.core.dll"))
@@ -492,8 +496,8 @@ namespace FentaLia.Control.Interview
             if (isLast)
             {
                 timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
-                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, "");
                 TranslationId++;
+                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, "");
                 Dispatcher.Invoke(() =>
                 {
                     TbResult.AppendText(OriginalText + "\n");
@@ -629,6 +633,7 @@ namespace FentaLia.Control.Interview
         private void StopTimer() {
             TimeCts?.Cancel();
             TimeCts?.Dispose();
+            TimeCts = null!;
         }
 
         /// <summary>
@@ -637,6 +642,7 @@ namespace FentaLia.Control.Interview
         private async void AudioError()
         {
             await HttpUtils.BasePost<string>(GetJson(3), HttpUrl.Deduction, true, 30);
+            Dispatcher.Invoke(StopSuperTranslate);
             SetStartState(0);
         }
 
