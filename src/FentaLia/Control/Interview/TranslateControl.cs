@@ -443,7 +443,10 @@ namespace FentaLia.Control.Interview
                     WrArea = resultBean.Area;
 
                     InitSuperTranslate();
-                    await Deduction(1);
+                    if (TranReco != null)
+                    {
+                        await Deduction(1);
+                    }
                 }
                 else
                 {
@@ -498,8 +501,9 @@ namespace FentaLia.Control.Interview
                     if (type == 2)
                     {
                         StopSuperTranslate();
+                        IsStart = false;
                     }
-                    aiInterview?.Close();
+                    Dispatcher.Invoke(() => aiInterview?.Close());
                     SimpleEventBus.Publish(new EventMain() { IsSend = true, MainType = 0 });
                 }
                 else if (result.Message.Contains(Config.NoPoint))
@@ -509,6 +513,7 @@ namespace FentaLia.Control.Interview
                         if (type == 2)
                         {
                             StopSuperTranslate();
+                            IsStart = false;
                         }
                         OftenUtils.GoRechare();
                     });
@@ -577,8 +582,8 @@ namespace FentaLia.Control.Interview
                     int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
-                        var data = new byte[blockSize];
-                        Buffer.BlockCopy(a.Buffer, 0, data, 0, blockSize);
+                        var data = new byte[a.BytesRecorded];
+                        Buffer.BlockCopy(a.Buffer, 0, data, 0, a.BytesRecorded);
 
                         pushStream.Write(data);
                     };
@@ -596,6 +601,7 @@ namespace FentaLia.Control.Interview
             catch (Exception ex)
             {
                 SetStartState(0);
+                TranReco = null;
                 OftenUtils.InsertLog("初始化超精时发生异常", ex.ToString());
                 if (ex.Message.Contains("Speech.core.dll"))
                 {
@@ -682,9 +688,9 @@ namespace FentaLia.Control.Interview
             if (isLast)
             {
                 timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
-                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, TranslateText);
-
                 TranslationId++;
+
+                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, TranslateText);
 
                 Dispatcher.Invoke(() =>
                 {
@@ -837,6 +843,7 @@ namespace FentaLia.Control.Interview
 
         private async void AudioError()
         {
+            Dispatcher.Invoke(() => StopSuperTranslate());
             await HttpUtils.BasePost<string>(GetJson(3), HttpUrl.Deduction, true, 30);
             SetStartState(0);
         }
@@ -1030,7 +1037,7 @@ namespace FentaLia.Control.Interview
                                         {
                                             if (aiAnswer.Content.Equals("@@"))
                                             {
-                                                if (AiAnswerId % 2 == 0)
+                                                if (!isOriginal)
                                                 {
                                                     isOriginal = true;
                                                     AiAnswerId++;
