@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.CognitiveServices.Speech;
 using Microsoft.CognitiveServices.Speech.Audio;
@@ -156,9 +157,22 @@ namespace FentaLia.Utils
 
             translationRecognizer.Recognizing += TRecognizing;
 
+            int released = 0;
+            void Release()
+            {
+                if (Interlocked.Exchange(ref released, 1) != 0) return;
+                _ = translationRecognizer.StopContinuousRecognitionAsync().ContinueWith(t =>
+                {
+                    translationRecognizer.Dispose();
+                    audioConfig.Dispose();
+                });
+            }
+
             translationRecognizer.Recognized += TRecognized;
+            translationRecognizer.Recognized += (s, e) => Release();
             translationRecognizer.Canceled += (s, e) =>
             {
+                Release();
             };
 
             _ = translationRecognizer.StartContinuousRecognitionAsync();
