@@ -294,7 +294,7 @@ namespace FentaLia.WindowXaml
             AiChatRecord? record;
             if (!long.TryParse(id, out long result))
                 return;
-            if (LbSession.SelectedItem != null && !string.IsNullOrEmpty(SelectKeyId))
+            if (!string.IsNullOrEmpty(SelectKeyId))
             {
                 record = await AiSessionRecordManager.Instance.GetDataByIdAsync(result);
             }
@@ -535,7 +535,7 @@ namespace FentaLia.WindowXaml
             }
             long id = DateTime.Now.Ticks;
 
-            if (LbSession.SelectedItem != null && !string.IsNullOrEmpty(SelectKeyId))
+            if (!string.IsNullOrEmpty(SelectKeyId))
             {
                 await AiSessionRecordManager.Instance.InsertData(SelectKeyId, id, content, 1, messageType, fileId, fileName, imageListS);
             }
@@ -554,6 +554,7 @@ namespace FentaLia.WindowXaml
         {
             _cts?.Cancel();
             _cts = new CancellationTokenSource();
+            contentBuilder.Clear();
             TbContent.IsEnabled = false;
             BtSend.IsEnabled = false;
             BtSession.IsEnabled = false;
@@ -586,7 +587,7 @@ namespace FentaLia.WindowXaml
                 {
                     long id = DateTime.Now.Ticks;
                     string text = contentBuilder.ToString().Replace("data:", "");
-                    if (LbSession.SelectedItem != null && !string.IsNullOrEmpty(SelectKeyId))
+                    if (!string.IsNullOrEmpty(SelectKeyId))
                     {
                         await AiSessionRecordManager.Instance.InsertData(SelectKeyId, id, text, 2, 0, null, null, null);
                     }
@@ -1268,7 +1269,7 @@ namespace FentaLia.WindowXaml
 
         private async void Border_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
-            if (LbSession.SelectedItem != null)
+            if (LbSession.SelectedItem != null || !string.IsNullOrEmpty(SelectKeyId))
             {
                 IsLoadOld = false;
                 SelectKeyId = "";
