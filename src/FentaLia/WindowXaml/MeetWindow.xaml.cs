@@ -317,9 +317,9 @@ namespace FentaLia.WindowXaml
             if (isLast)
             {
 
-                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, TranslateText);
-
                 TranslationId++;
+
+                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, TranslateText);
 
                 Dispatcher.Invoke(() =>
                 {
@@ -629,7 +629,7 @@ namespace FentaLia.WindowXaml
                         {
                             if (tmpStr.Equals("@@"))
                             {
-                                if (AiAnswerId % 2 == 0)
+                                if (!isOriginal)
                                 {
                                     isOriginal = true;
                                     AiAnswerId += 1;
