@@ -175,7 +175,7 @@ namespace FentaLia.WindowXaml
             bool atBottom = scrollViewer.VerticalOffset >= (scrollViewer.ScrollableHeight - 1);
 
             // 如果用户手动滚动到底部，恢复自动滚动
-            shouldAutoScroll = atBottom && !isUserScrolling;
+            shouldAutoScroll = atBottom;
 
             // 更新按钮可见性
             BtBottom.Visibility = atBottom ? Visibility.Collapsed : Visibility.Visible;
@@ -282,11 +282,11 @@ namespace FentaLia.WindowXaml
             //保存数据
             if (isLast)
             {
-                //接口存储
-                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, TranslateText);
-
                 //id++
                 TranslationId++;
+
+                //接口存储
+                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, TranslateText);
             }
         }
 
