@@ -260,8 +260,13 @@ public partial class AiAnswerWindow : Window
     }
 
     //关闭窗口
-    private void ToggleButton_Click(object sender, RoutedEventArgs e)
+    private async void ToggleButton_Click(object sender, RoutedEventArgs e)
     {
+        if (IsStart)
+        {
+            await Deduction(3);
+        }
+
         Close();
     }
 
@@ -389,6 +394,11 @@ public partial class AiAnswerWindow : Window
                 WrToken = Encrypt.DecryptStr(defaultKeyBean.Key);
                 WrArea = defaultKeyBean.Area;
                 InitSuperTranslate();
+                if (TranReco == null)
+                {
+                    return;
+                }
+
                 await Deduction(1);
             }
             else
@@ -438,12 +448,15 @@ public partial class AiAnswerWindow : Window
             {
                 if (result.Message == Config.TokenError)
                 {
-                    if (type == 2)
+                    Dispatcher.Invoke(new Action(() =>
                     {
-                        StopSuperTranslate();
-                    }
+                        if (type == 2)
+                        {
+                            StopSuperTranslate();
+                        }
 
-                    Close();
+                        Close();
+                    }));
                     SimpleEventBus.Publish(new EventMain { IsSend = true, MainType = 0 });
                 }
                 else if (result.Message.Contains(Config.NoPoint))
@@ -558,6 +571,7 @@ public partial class AiAnswerWindow : Window
     {
         TimeCts?.Cancel();
         TimeCts?.Dispose();
+        TimeCts = null;
     }
 
     //初始化超精翻译
@@ -588,8 +602,8 @@ public partial class AiAnswerWindow : Window
                 int blockSize = 2000;//一次读取的大小
                 recordCapture.DataAvailable += (s, a) =>
                 {
-                    byte[] audioCache = new byte[blockSize];
-                    Buffer.BlockCopy(a.Buffer, 0, audioCache, 0, blockSize);
+                    byte[] audioCache = new byte[a.BytesRecorded];
+                    Buffer.BlockCopy(a.Buffer, 0, audioCache, 0, a.BytesRecorded);
                     pushStream.Write(audioCache);
                 };
 
@@ -606,6 +620,7 @@ public partial class AiAnswerWindow : Window
         }
         catch (Exception ex)
         {
+            TranReco = null;
             SetStartState(0);
             OftenUtils.InsertLog("初始化超精时发生异常", ex.ToString());
             if (ex.Message.Contains("Speech.core.dll"))
@@ -685,10 +700,10 @@ public partial class AiAnswerWindow : Window
         if (isLast)
         {
             timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
+            TranslationId++;
+
             await HistoryListManager.Instance.InsertData(timeId, CreateTime,
                 OriginalText, TranslateText);
-
-            TranslationId++;
 
             Dispatcher.Invoke(() =>
             {
@@ -866,7 +881,20 @@ public partial class AiAnswerWindow : Window
         request.Headers.Add("Authorization", token);
         request.Content = stringContent;
         using HttpClient _client = new HttpClient();
-        using var response = await _client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+        HttpResponseMessage response;
+        try
+        {
+            response = await _client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+        }
+        catch (Exception ex)
+        {
+            OftenUtils.InsertLog("AI回答发生异常", ex.ToString());
+            TbResult.Text = text;
+            SetDefaultAnswer(false);
+            return;
+        }
+
+        using var responseScope = response;
         if (response.IsSuccessStatusCode)
         {
             using var stream = await response.Content.ReadAsStreamAsync();
@@ -899,7 +927,7 @@ public partial class AiAnswerWindow : Window
                                 {
                                     if (content.Equals("@@"))
                                     {
-                                        if (AiAnswerId % 2 == 0)
+                                        if (!isOriginal)
                                         {
                                             isOriginal = true;
                                             AiAnswerId++;
