@@ -136,6 +136,10 @@ namespace FentaLia.window
             Closed += (s, e) =>
             {
                 SimpleEventBus.Unsubscribe(EventSetAction);
+                if (IsStart)
+                {
+                    StopSuperTranslate();
+                }
             };
         }
 
@@ -534,8 +538,6 @@ namespace FentaLia.window
                     WrToken = Encrypt.DecryptStr(result.Key);
                     WrArea = result.Area;
                     InitSuperTranslate();
-                    //扣费
-                    await Deduction(1);
                 }
                 else
                 {
@@ -587,7 +589,7 @@ namespace FentaLia.window
                         {
                             StopSuperTranslate();
                         }
-                        Close();
+                        this.Dispatcher.Invoke(() => Close());
                         SimpleEventBus.Publish(new EventMain() { IsSend = true, MainType = 0 });
                     }
                     else if (response.Message.Contains(Config.NoPoint))
@@ -658,8 +660,8 @@ namespace FentaLia.window
                     int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
-                        byte[] buffer = new byte[blockSize];
-                        Buffer.BlockCopy(a.Buffer, 0, buffer, 0, blockSize);
+                        byte[] buffer = new byte[a.BytesRecorded];
+                        Buffer.BlockCopy(a.Buffer, 0, buffer, 0, a.BytesRecorded);
                         pushStream.Write(buffer);
                     };
                     recordCapture.RecordingStopped += (s, a) =>
@@ -676,6 +678,8 @@ namespace FentaLia.window
                 {
                     Recognized_Super(sender, e);
                 };
+                //扣费
+                await Deduction(1);
             }
             catch (Exception ex)
             {
@@ -746,11 +750,11 @@ namespace FentaLia.window
             if (isLast)
             {
                 timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
-                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, "");
                 LeftTranslationId++;
+                RightTranslationId++;
+                await HistoryListManager.Instance.InsertData(timeId, CreateTime, OriginalText, "");
                 timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
                 await HistoryListManager.Instance.InsertData(timeId, CreateTime, "", TranslateText);
-                RightTranslationId++;
                 CenterOriginalText = "";
                 CenterTranslateText = "";
             }
@@ -1024,6 +1028,7 @@ namespace FentaLia.window
         /// </summary>
         private async void StopSuperTranslate()
         {
+            IsStart = false;
             bool HaveMic = await OftenUtils.IsMicAsync();
             if (HaveMic)
             {
