@@ -337,8 +337,16 @@ namespace FentaLia.window
             isExpand = !isExpand;
         }
 
-        private void Close_Click(object sender, RoutedEventArgs e)
+        private async void Close_Click(object sender, RoutedEventArgs e)
         {
+            if (LeftIsStart)
+            {
+                await LeftStartDeduction(SetDeductionJson(3, true), true, 3);
+            }
+            if (RightIsStart)
+            {
+                await RightStartDeduction(SetDeductionJson(3, false), true, 3);
+            }
             this.Close();
         }
 
@@ -527,7 +535,10 @@ namespace FentaLia.window
                         LeftBillNumber = contextTwo.Result;
                     }
                     InitRecognize(true);
-                    StartTranslate(true);
+                    if (LeftRecognize != null)
+                    {
+                        StartTranslate(true);
+                    }
                 }
                 else if (type == 2)
                 {
@@ -545,7 +556,7 @@ namespace FentaLia.window
                             MainType = 0,//账号登录异常
                             IsSend = true,
                         });
-                        Close();
+                        Dispatcher.Invoke(new Action(() => { Close(); }));
                     }
                     else if (contextTwo.Message.Contains(Config.NoPoint))
                     {
@@ -583,7 +594,10 @@ namespace FentaLia.window
                         RightBillNumber = contextTwo.Result;
                     }
                     InitRecognize(false);
-                    StartTranslate(false);
+                    if (RightRecognize != null)
+                    {
+                        StartTranslate(false);
+                    }
                 }
                 else if (type == 2)
                 {
@@ -601,7 +615,7 @@ namespace FentaLia.window
                             MainType = 0,//账号登录异常
                             IsSend = true,
                         });
-                        Close();
+                        Dispatcher.Invoke(new Action(() => { Close(); }));
                     }
                     else if (contextTwo.Message.Contains(Config.NoPoint))
                     {
@@ -646,8 +660,8 @@ namespace FentaLia.window
 
                     LeftCapture.DataAvailable += (s, a) =>
                     {
-                        byte[] by = new byte[blockSize];
-                        Buffer.BlockCopy(a.Buffer, 0, by, 0, blockSize);
+                        byte[] by = new byte[a.BytesRecorded];
+                        Buffer.BlockCopy(a.Buffer, 0, by, 0, a.BytesRecorded);
                         pushStream.Write(by);
                     };
 
@@ -662,6 +676,7 @@ namespace FentaLia.window
                 catch (Exception error)
                 {
                     StopTranslate(isLeft);
+                    LeftRecognize = null;
                     OftenUtils.InsertLog("初始化超精时发生异常", error.ToString());
                     if (error.Message.Contains("Speech.core.dll"))
                     {
@@ -692,6 +707,7 @@ namespace FentaLia.window
                 catch (Exception error)
                 {
                     StopTranslate(isLeft);
+                    RightRecognize = null;
                     OftenUtils.InsertLog("初始化超精时发生异常", error.ToString());
                     if (error.Message.Contains("Speech.core.dll"))
                     {
