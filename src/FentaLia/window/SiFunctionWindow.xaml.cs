@@ -336,8 +336,12 @@ namespace FentaLia.window
             WindowState = WindowState.Minimized;
         }
 
-        private void TbClose_Click(object sender, RoutedEventArgs e)
+        private async void TbClose_Click(object sender, RoutedEventArgs e)
         {
+            if (IsStart)
+            {
+                await DeductionFinish();
+            }
             Close();
         }
 
@@ -507,7 +511,6 @@ namespace FentaLia.window
                         WrToken = Encrypt.DecryptStr(bean.Key);
                         WrArea = bean.Area;
                         InitSuperTranslate();
-                        await Deduction(1);
                     }
                     else
                     {
@@ -569,7 +572,7 @@ namespace FentaLia.window
                 {
                     if (response.Message == Config.TokenError)
                     {
-                        Close();
+                        Dispatcher.Invoke(() => Close());
                         SimpleEventBus.Publish<EventMain>(new EventMain() { IsSend = true, MainType = 0 });
                     }
                     else if (response.Message.Contains(Config.NoPoint))
@@ -658,14 +661,15 @@ namespace FentaLia.window
                     var blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
-                        var data = new byte[blockSize];
-                        Buffer.BlockCopy(a.Buffer, 0, data, 0, blockSize);
+                        var data = new byte[a.BytesRecorded];
+                        Buffer.BlockCopy(a.Buffer, 0, data, 0, a.BytesRecorded);
                         pushStream.Write(data);
                     };
                 }
                 TranReco = new TranslationRecognizer(speechConfig, audioConfig);
                 TranReco.Recognizing += Recognizing_Super;
                 TranReco.Recognized += Recognized_Super;
+                await Deduction(1);
             }
             catch (Exception exc)
             {
@@ -731,8 +735,8 @@ namespace FentaLia.window
             if (isLast)
             {
                 timeId = DateTime.Now.ToString("yyyyMMddHHmmss");
-                await HistoryListManager.Instance!.InsertData(timeId, CreateTime, OriginalText, TranslateText);
                 TranslationId++;
+                await HistoryListManager.Instance!.InsertData(timeId, CreateTime, OriginalText, TranslateText);
             }
         }
         /// <summary>
@@ -967,6 +971,7 @@ namespace FentaLia.window
         {
             TimeCts?.Cancel();
             TimeCts?.Dispose();
+            TimeCts = null;
         }
 
         private async void StartSuperTranslate()
