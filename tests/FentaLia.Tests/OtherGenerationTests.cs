@@ -109,5 +109,37 @@ namespace FentaLia.Tests
             Assert.False(OftenUtlis.IsCanUse(13));
             Assert.False(OftenUtlis.IsCanUse(6));
         }
+
+        // 高精识别连接：收到结果后服务端断开，界面收到 OnConnect(false)（不再静默）
+        [Fact]
+        public async Task RecognitionSocketReportsResultsThenServerClose()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            var events = new List<string>();
+            var closed = new TaskCompletionSource();
+            WebSocketManager.Instance.OnConnect += ok => { events.Add(ok.ToString()); if (!ok) closed.TrySetResult(); };
+            WebSocketManager.Instance.OnReceive += events.Add;
+            try
+            {
+                WebSocketManager.Instance.ConnectAsync($"ws://127.0.0.1:{port}/");
+                var socket = (await (await listener.GetContextAsync()).AcceptWebSocketAsync(null)).WebSocket;
+                await socket.SendAsync(System.Text.Encoding.UTF8.GetBytes("{\"text\":\"你好\"}"), System.Net.WebSockets.WebSocketMessageType.Text, true, CancellationToken.None);
+                await socket.CloseOutputAsync(System.Net.WebSockets.WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+
+                await closed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+                Assert.Equal(new[] { "True", "{\"text\":\"你好\"}", "False" }, events);
+            }
+            finally
+            {
+                WebSocketManager.Instance.ClearEventHandlers();
+                await WebSocketManager.Instance.CloseAsync();
+            }
+        }
     }
 }

@@ -60,6 +60,10 @@ namespace QualaRio.Network
             {
                 OftenUtlis.InsertLog("高精接收失败", e.ToString());
             }
+            if (ReferenceEquals(socket, ws))
+            {
+                OnConnect?.Invoke(false);
+            }
         }
 
         public Task SendTextAsync(string text) => SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text);
