@@ -25,6 +25,12 @@ namespace QualaRio.Utils
         [DllImport("user32.dll", SetLastError = true)]
         static extern IntPtr SetClipboardData(uint uFormat, IntPtr data);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern IntPtr GlobalLock(IntPtr hMem);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern bool GlobalUnlock(IntPtr hMem);
+
         #endregion
 
         #region Constants
@@ -49,8 +55,16 @@ namespace QualaRio.Utils
                 OpenClipboard();
                 if (IsClipboardFormatAvailable(ClipboardFormats.CF_UNICODETEXT))
                 {
-                    IntPtr ptr = GetClipboardData(ClipboardFormats.CF_UNICODETEXT);
-                    text = Marshal.PtrToStringUni(ptr);
+                    IntPtr handle = GetClipboardData(ClipboardFormats.CF_UNICODETEXT);
+                    IntPtr ptr = GlobalLock(handle);
+                    try
+                    {
+                        text = Marshal.PtrToStringUni(ptr);
+                    }
+                    finally
+                    {
+                        GlobalUnlock(handle);
+                    }
                     return true;
                 }
             }
