@@ -80,7 +80,7 @@ namespace WpfAppTest.MineWindow
                 await BaseLoadingWindow.ShowAsync(async () =>
                 {
                 var result = await HttpUtils.BasePostFile<string>(HttpUrl.UploadFile, this.filePath, false);
-                await this.Dispatcher.InvokeAsync(async () =>
+                await await this.Dispatcher.InvokeAsync(async () =>
                 {
                     if (result != null)
                     {
