@@ -107,6 +107,8 @@ public partial class ScreenCutWindow : Window
         try
         {
 
+            File.Delete(Config.ScreenCutPath + "CUT.png");
+
             ScreenAreaBean? screenAreaBean = null;
             await Task.Run(delegate
             {
@@ -163,6 +165,12 @@ public partial class ScreenCutWindow : Window
         await CutImage();
 
         FileInfo fileInfo = new FileInfo(Config.ScreenCutPath + "CUT.png");
+
+        if (!fileInfo.Exists)
+        {
+            isStart = false;
+            return;
+        }
 
         if (fileInfo.Length > 5 * 1024 * 1024)
         {
