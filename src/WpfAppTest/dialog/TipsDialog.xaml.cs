@@ -43,7 +43,7 @@ namespace WpfAppTest.dialog
 
         private void Close_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            this.Hide();
+            this.Close();
         }
         
     }
