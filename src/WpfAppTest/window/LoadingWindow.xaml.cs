@@ -27,9 +27,15 @@ namespace WpfAppTest.window
         {
             Task.Run(() =>
             {
-                _Callback();
-                _completed = true;
-                Dispatcher.Invoke(CloseWindow);
+                try
+                {
+                    _Callback();
+                }
+                finally
+                {
+                    _completed = true;
+                    Dispatcher.Invoke(CloseWindow);
+                }
             });
         }
 
