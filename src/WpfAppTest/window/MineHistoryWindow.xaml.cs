@@ -74,6 +74,7 @@ namespace WpfAppTest.window
             catch (Exception ex)
             {
                 OftenUtils.ShowToast(ex.Message);
+                return;
             }
             if (list.Count > 0)
             {
