@@ -64,8 +64,8 @@ namespace WpfAppTest.window
         {
             // 捕获矩形选择区域的图像
             Rect bounds = new Rect(
-                Canvas.GetLeft(selectionRect),
-                Canvas.GetTop(selectionRect),
+                selectionRect.Margin.Left,
+                selectionRect.Margin.Top,
                 selectionRect.Width,
                 selectionRect.Height
             );
