@@ -359,7 +359,10 @@ namespace WpfAppTest.window
                     {
                         if (baseResponse.Message == Config.TokenError)
                         {
-                            Close();
+                            this.Dispatcher.Invoke(() =>
+                            {
+                                Close();
+                            });
                             SimpleEventBus.Publish(new EventMain() { IsSend = true, MainType = 0 });
                         }
                         else if (baseResponse.Message.Contains(Config.NoPoint))
@@ -565,6 +568,14 @@ namespace WpfAppTest.window
             {
                 TokenTimer.Stop();
                 TokenTimer = null;
+            }
+            if (IsStart)
+            {
+                IsStart = false;
+                if (TranslationRecognizer != null)
+                {
+                    _ = TranslationRecognizer.StopContinuousRecognitionAsync();
+                }
             }
         }
 
