@@ -197,8 +197,12 @@ public partial class HeadsetWindow : Window
         }
     }
 
-    private void ToggleButton_Click(object sender, RoutedEventArgs e)
+    private async void ToggleButton_Click(object sender, RoutedEventArgs e)
     {
+        if (IsStart)
+        {
+            await Deduction(GetPostJson(3), true, 3);
+        }
         Close();
     }
 
@@ -557,7 +561,7 @@ public partial class HeadsetWindow : Window
                 if (responseSoData.Message == Config.TokenError)
                 {
                     //Token失效
-                    Close();
+                    Dispatcher.Invoke(delegate { Close(); });
                     SimpleEventBus.Publish(new EventMain { IsSend = true, MainType = 0 });
                 }
                 else if (responseSoData.Message.Contains(Config.NoPoint))
