@@ -328,13 +328,13 @@ namespace FentaLia.WindowXaml
             {
                 RecordItemId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                 //入库
-                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, "");
                 LeftTranslationId++;
+                RightTranslationId++;
+                await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, OriginalText, "");
 
                 RecordItemId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                 //入库
                 await HistoryListManager.Instance.InsertData(RecordItemId, CreateTime, "", TranslateText);
-                RightTranslationId++;
             }
         }
 
