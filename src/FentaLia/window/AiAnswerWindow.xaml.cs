@@ -599,7 +599,6 @@ public partial class AiAnswerWindow : Window
                 {
                     WaveFormat = new WaveFormat(16000, 16, 1)
                 };
-                int blockSize = 2000;//一次读取的大小
                 recordCapture.DataAvailable += (s, a) =>
                 {
                     byte[] audioCache = new byte[a.BytesRecorded];

@@ -657,7 +657,6 @@ namespace FentaLia.window
                     {
                         WaveFormat = new WaveFormat(16000, 16, 1)
                     };
-                    int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
                         byte[] buffer = new byte[a.BytesRecorded];

@@ -656,7 +656,6 @@ namespace FentaLia.window
 
                     LeftCapture = new WasapiLoopbackCapture();
                     LeftCapture.WaveFormat = new WaveFormat(16000, 16, 1);
-                    int blockSize = 2000;
 
                     LeftCapture.DataAvailable += (s, a) =>
                     {

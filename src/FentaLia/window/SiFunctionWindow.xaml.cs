@@ -658,7 +658,6 @@ namespace FentaLia.window
                     PushAudioInputStream pushStream = AudioInputStream.CreatePushStream(AudioStreamFormat.GetWaveFormatPCM(16000, 16, 1));
                     audioConfig = AudioConfig.FromStreamInput(pushStream);
                     recordCapture = new WasapiLoopbackCapture() { WaveFormat = new WaveFormat(16000, 16, 1) };
-                    var blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
                         var data = new byte[a.BytesRecorded];

@@ -413,7 +413,6 @@ namespace FentaLia.Control.Interview
                     //获取声音
                     recordCapture = new WasapiLoopbackCapture();
                     recordCapture.WaveFormat = new WaveFormat(16000, 16, 1);
-                    int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
                         byte[] data1 = new byte[a.BytesRecorded];

@@ -579,7 +579,6 @@ namespace FentaLia.Control.Interview
                     {
                         WaveFormat = new WaveFormat(16000, 16, 1)
                     };
-                    int blockSize = 2000;
                     recordCapture.DataAvailable += (s, a) =>
                     {
                         var data = new byte[a.BytesRecorded];
