@@ -179,14 +179,14 @@ public partial class ScreenCutWindow : Window
             return;
         }
 
-        BaseResponse<ScreenTranslateBean?>? gson = await HttpUtils.BasePostFile<ScreenTranslateBean?>(
+        BaseResponse<ScreenTranslateBean?>? response = await HttpUtils.BasePostFile<ScreenTranslateBean?>(
             HttpUrl.TranslateImage + "from=" + fromKey + "&to=" + toKey + "&paste=2&type=13",
             Config.ScreenCutPath + "CUT.png", true);
-        if (gson != null)
+        if (response != null)
         {
-            if (gson.IsSucceed)
+            if (response.IsSucceed)
             {
-                ScreenTranslateBean? result = gson.Result;
+                ScreenTranslateBean? result = response.Result;
 
                 if (result != null)
                 {
@@ -200,15 +200,15 @@ public partial class ScreenCutWindow : Window
             }
             else
             {
-                if (gson.Message != null)
+                if (response.Message != null)
                 {
-                    if (gson.Message.Contains(Config.NoPoint))
+                    if (response.Message.Contains(Config.NoPoint))
                     {
                         goRechare();
                     }
                     else
                     {
-                        OftenUtils.ShowToast(gson.Message);
+                        OftenUtils.ShowToast(response.Message);
                     }
                 }
             }

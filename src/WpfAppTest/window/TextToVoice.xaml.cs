@@ -398,8 +398,8 @@ namespace WpfAppTest.window
         //扣费
         private string GetPostJson(int status)
         {
-            var personA = new JsonObject { { "type", Config.LiveType }, { "status", status }, { "no", BillNumber } };
-            return personA.ToString();
+            var jsonObject = new JsonObject { { "type", Config.LiveType }, { "status", status }, { "no", BillNumber } };
+            return jsonObject.ToString();
         }
 
         private async void StartRecon()
